@@ -35,7 +35,7 @@ namespace Solleren
             Application.CaptureScreenshot(ScreenShotFileName);
             // Application.CaptureScreenshot writes the file asynchronously, so the loop waits
             // frames until it appears.
-            while (!File.Exists(ScreenShotFileName))
+            while (!File.Exists(Application.persistentDataPath + "/" + ScreenShotFileName))
             {
                 yield return new WaitForEndOfFrame();
             }

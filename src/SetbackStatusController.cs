@@ -57,7 +57,7 @@ namespace Solleren
                 {
                     BonusGO.SetActive(false);
                 }
-            }else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.SETBACK_ITEM.ToInt())
+            }else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.SETBACK_ITEM_STATUS.ToInt())
             {
                 //プラス分
                 PresentValueText.text = LoadData.LoadJson("CoinApply")["setback"]["" + PlayerManager.instance.PlayerStatus.PreLevel + ""].Get<long>() + "Ｇプレゼント";
@@ -92,7 +92,7 @@ namespace Solleren
                 MiniGameManager.instance.EventEnd();
                 EventManager.instance.EventStart(EventManager.EventTypeEnum.SETBACK_MINI_GAME_PROLOGUE);
             }
-            else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.SETBACK_ITEM.ToInt())
+            else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.SETBACK_ITEM_STATUS.ToInt())
             {
                 EventManager.instance.EventStart(EventManager.EventTypeEnum.SETBACK_ITEM_PROLOGUE);
             }

@@ -68,7 +68,7 @@ namespace Solleren
 		/// Only whether imageByte is null matters here. The image is read from ScreenShotFilePath,
 		/// so the screenshot must already be written there.
 		/// </summary>
-		public static void twitter (string message, byte[] imageByte, Callback callback)
+		public static void twitter (string message, byte[] imageByte, Callback callback = null)
 		{
 			IsEnable = true;
 
@@ -84,7 +84,7 @@ namespace Solleren
 			android_share (TWITTER_ID, message, imagePath, callback);
 		}
 
-		public static void facebook (byte[] imageByte, Callback callback)
+		public static void facebook (byte[] imageByte, Callback callback = null)
 		{
 			IsEnable = true;
 

@@ -70,7 +70,7 @@ namespace Solleren
             }
 
             // All thumbnails start transparent and disabled, and ThumbanilTransEnabled fades one
-            // in later. The shadow tint is set only for the fever and unable-mini-game events.
+            // in later. The shadow tint is set only for the fever and level-up talk events.
             ShadowImage.color = Color.clear;
             TutorialThumbanilImage.color = Color.clear;
             ItemThumbanilImage.color = Color.clear;
@@ -85,7 +85,7 @@ namespace Solleren
             if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.FEVER.ToInt())
             {
                 ShadowImage.color = new Color(1f, 1f, 1f, 0.65f);
-            }else if(EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.UNABLE_MINI_GAME.ToInt())
+            }else if(EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.LEVEL_UP_TALK.ToInt())
             {
                 ShadowImage.color = new Color(0f, 0f, 0f, 0.7254902f);
             }
@@ -152,16 +152,16 @@ namespace Solleren
             // then the next tap is allowed again.
             if (touchCount > EventManager.instance.TalksClassList.Count + Config.MORE_NODE_COUNT)
             {
-                if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.UNABLE_MINI_GAME.ToInt())
+                if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.LEVEL_UP_TALK.ToInt())
                 {
                     //勉強し続ければ次の章を解放
                     EventManager.instance.EventStart(EventManager.EventTypeEnum.LEVEL_UP_FADE_IN);
                     SoundManager.instance.musicSource.mute = false;
-                }else if(EventManager.instance.EventTypeVal== EventManager.EventTypeEnum.SETBACK_ITEM_PROLOGUE.ToInt())
+                }else if(EventManager.instance.EventTypeVal== EventManager.EventTypeEnum.SETBACK_ITEM_TALK.ToInt())
                 {
                     EventManager.instance.EventStart(EventManager.EventTypeEnum.SETBACK_ITEM_RESULT);
                 }
-                else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.TUTORIAL_R_PLUS_ONE.ToInt())
+                else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.TUTORIAL.ToInt())
                 {
                     GameObject.Instantiate(FadeScreenCanvas, new Vector3(0, 0, 0), Quaternion.identity);
                 }
@@ -178,17 +178,17 @@ namespace Solleren
                     SoundManager.instance.PlayMusic(SoundManager.MusicTypeEnum.QUIZ);
                     SoundManager.instance.musicSource.mute = false;
                 }
-                else if (TutorialManager.instance.EventTypeVal == TutorialManager.EventTypeEnum.THREE_PLUS_ONE.ToInt())
+                else if (TutorialManager.instance.EventTypeVal == TutorialManager.EventTypeEnum.MINI_GAME.ToInt())
                 {
                     GameObject.Instantiate(FadeScreenCanvas, new Vector3(0, 0, 0), Quaternion.identity);
                 }
-                else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.EXTRA_POP_STUDENTS.ToInt())
+                else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.FAKE_SETBACK_ITEM_TALK.ToInt())
                 {
                     EventManager.instance.EventEnd();
                     SoundManager.instance.PlayMusic(SoundManager.MusicTypeEnum.MAIN);
                     SoundManager.instance.musicSource.mute = false;
                 }
-                else if(EventManager.instance.EventTypeVal== EventManager.EventTypeEnum.COLLEGE_OPEN_PROLOGUE.ToInt() || EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.ROOM_OF_GIRL_OPEN_PROLOGUE.ToInt())
+                else if(EventManager.instance.EventTypeVal== EventManager.EventTypeEnum.SETBACK_ITEM_PROLOGUE.ToInt() || EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.SETBACK_MINI_GAME_PROLOGUE.ToInt())
                 {
                     //フェードアウトCanvasを生成するだけ
                     GameObject.Instantiate(FadeScreenCanvas, new Vector3(0, 0, 0), Quaternion.identity);
@@ -215,11 +215,11 @@ namespace Solleren
         {
             if (thumbnail != null)
             {
-                if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.TUTORIAL_R_PLUS_ONE.ToInt())
+                if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.TUTORIAL.ToInt())
                 {
                     TutorialThumbanilImage.sprite = thumbnail;
                 }
-                else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.EXTRA_POP_STUDENTS.ToInt() || EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.SETBACK_ITEM_PROLOGUE.ToInt())
+                else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.FAKE_SETBACK_ITEM_TALK.ToInt() || EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.SETBACK_ITEM_TALK.ToInt())
                 {
                     ItemThumbanilImage.sprite = thumbnail;
                 }
@@ -240,11 +240,11 @@ namespace Solleren
             {
                 if (__img.enabled) return;
             }
-            if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.TUTORIAL_R_PLUS_ONE.ToInt())
+            if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.TUTORIAL.ToInt())
             {
                 __img = TutorialThumbanilImage;
             }
-            else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.EXTRA_POP_STUDENTS.ToInt() || EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.SETBACK_ITEM_PROLOGUE.ToInt())
+            else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.FAKE_SETBACK_ITEM_TALK.ToInt() || EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.SETBACK_ITEM_TALK.ToInt())
             {
                 __img = ItemThumbanilImage;
             }
@@ -252,7 +252,7 @@ namespace Solleren
             {
                 __img = ExamThumbanilImage;
             }
-            else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.COLLEGE_OPEN_PROLOGUE.ToInt() || EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.ROOM_OF_GIRL_OPEN_PROLOGUE.ToInt())
+            else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.SETBACK_ITEM_PROLOGUE.ToInt() || EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.SETBACK_MINI_GAME_PROLOGUE.ToInt())
             {
                 __img = CharacterThumbanilImage;
             }

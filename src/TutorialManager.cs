@@ -515,7 +515,7 @@ namespace Solleren
 				// The prologue's closing talk is chosen by the tag of the character for the
 				// player's current level.
 				string comment = PlayerManager.instance.CharacterDictionary[PlayerManager.instance.PlayerStatus.Level].Tag;
-				JsonNode commentJsonNode = LoadData.LoadUniversityCharacter(comment);
+				Sprite commentJsonNode = LoadData.LoadUniversityCharacter(comment);
 				EventManager.instance.InitTalkEvent(commentJsonNode);
 			}
 		}

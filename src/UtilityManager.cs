@@ -257,7 +257,7 @@ namespace Solleren
                     {
                         // Success!
                         IsReviewEnded = true;
-                        if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.REVIEW)
+                        if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.FEVER_DIALOG_REVIEW)
                         {
                             FeverManager.instance.EventStart(FeverManager.EventTypeEnum.FEVER_DIALOG_REVIEW_SUCCESS);
                         }
