@@ -20,7 +20,7 @@ static class Program
 	static readonly HashSet<string> Prefabs = new HashSet<string>
 	{
 		"DiaryCanvas", "FooterGameObjects", "TalkEventCanvas", "SetbackItemResultCanvas", "SetbackStatusCanvas",
-		"FeverTapEventCanvas", "FloorSpriteGameObject", "ItemObjs", "MovieAdItemGO", "TargetBalloon", "MiniGameGOs",
+		"FeverTapEventCanvas", "FloorSpriteGameObject", "ItemObjs", "MovieAdItemGO", "BalloonTransform", "CountNumberTransform", "MiniGameGOs",
 		"Player", "SettingEventCanvas", "Node", "SpaceNode", "StoreTopCanvas", "StoreContentsCanvas", "TalkRightNode",
 		"TalkLeftNode", "FadeScreenCanvas", "TutorialCanvas", "DialogCanvas", "UtilityFadeSwitchScreenCanvas",
 	};
@@ -41,13 +41,19 @@ static class Program
 		["DialogCanvas"] = new[] { new[] { typeof(DialogController) } },
 		["UtilityFadeSwitchScreenCanvas"] = new[] { new[] { typeof(UtilityFadeSwitchScreenController) } },
 		["FooterGameObjects"] = new[] { typeof(DiaryExamController), typeof(DiaryCharacterController), typeof(DiarySetbackController) }.Select(t => new[] { t }).ToArray(),
-		["Player"] = Enumerable.Repeat(new[] { typeof(PlayerController), typeof(SpriteRenderer), typeof(BoxCollider2D) }, 8).ToArray(),
-		["ItemObjs"] = Enumerable.Repeat(new[] { typeof(BoxCollider2D) }, 8).ToArray(),
+		["Player"] = Enumerable.Repeat(new[] { typeof(PlayerController), typeof(SpriteRenderer), typeof(BoxCollider2D) }, ArrayLength).ToArray(),
+		["ItemObjs"] = Enumerable.Repeat(new[] { typeof(BoxCollider2D) }, ArrayLength).ToArray(),
 		["MovieAdItemGO"] = new[] { new[] { typeof(BoxCollider2D) } },
 		["FloorSpriteGameObject"] = new[] { new[] { typeof(SpriteRenderer) } },
 	};
 
-	const int ArrayLength = 8;
+	// Array lengths: as many as the scene holds where the scripts walk the whole array, else enough for every index.
+	static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
+	{
+		["MiniGameGOs"] = 7, ["FooterGameObjects"] = 3, ["ThumbnailGameObjects"] = 3, ["AnsButtonTranses"] = 4,
+		["AnswerButtonAnimation"] = 4, ["LOSE_Images"] = 4, ["WIN_Images"] = 3,
+	};
+	const int ArrayLength = 16;
 
 	static void Main(string[] args)
 	{
@@ -124,7 +130,7 @@ static class Program
 		{
 			foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
 			{
-				if (f.IsStatic || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
+				if (f.IsStatic || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetCustomAttribute<HideInInspector>() != null) continue;
 				Type ft = f.FieldType;
 				if (ft == typeof(string[]) && f.GetValue(owner) is null or string[] { Length: 0 })
 				{
@@ -134,8 +140,9 @@ static class Program
 				if (ft.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(ft.GetElementType()))
 				{
 					if (f.GetValue(owner) is Array a && a.Length > 0) continue;
-					var arr = Array.CreateInstance(ft.GetElementType(), ArrayLength);
-					for (int i = 0; i < ArrayLength; i++)
+					int length = Lengths.TryGetValue(f.Name, out var l) ? l : ArrayLength;
+					var arr = Array.CreateInstance(ft.GetElementType(), length);
+					for (int i = 0; i < length; i++)
 						arr.SetValue(Placeholder(ft.GetElementType(), f.Name, i, parent), i);
 					f.SetValue(owner, arr);
 				}
