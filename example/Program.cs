@@ -206,7 +206,8 @@ static class Program
 				var parts = c[1].Split('/');
 				Transform t = Named(parts[0]).transform;
 				foreach (var i in parts.Skip(1)) t = t.GetChild(int.Parse(i));
-				t.GetComponent<Button>().onClick.Invoke();
+				if (t.GetComponent<Button>().interactable) t.GetComponent<Button>().onClick.Invoke();
+				else Console.WriteLine("Host: the button is not interactable");
 				Engine.Frame();
 				break;
 			case "answer":
