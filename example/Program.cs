@@ -19,7 +19,7 @@ static class Program
 	// Fields that the scripts Instantiate: their placeholders are assets (prefabs), not scene objects.
 	static readonly HashSet<string> Prefabs = new HashSet<string>
 	{
-		"DiaryCanvas", "FooterGameObjects", "TalkEventCanvas", "SetbackItemResultCanvas", "SetbackStatusCanvas",
+		"DiaryCanvas", "FooterGameObjects", "ThumbnailGameObjects", "TalkEventCanvas", "SetbackItemResultCanvas", "SetbackStatusCanvas",
 		"FeverTapEventCanvas", "FloorSpriteGameObject", "ItemObjs", "MovieAdItemGO", "BalloonTransform", "CountNumberTransform", "MiniGameGOs",
 		"Player", "SettingEventCanvas", "Node", "SpaceNode", "StoreTopCanvas", "StoreContentsCanvas", "TalkRightNode",
 		"TalkLeftNode", "FadeScreenCanvas", "TutorialCanvas", "DialogCanvas", "UtilityFadeSwitchScreenCanvas",
