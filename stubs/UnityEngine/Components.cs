@@ -1,5 +1,5 @@
 // Stand-in for Unity's built-in components (Camera, Canvas, renderers, 2D colliders and raycast,
-// audio, animation). Not Unity: they keep the values the scripts set; nothing is drawn or heard.
+// audio, animation). Not Unity: they keep the values the scripts set; nothing is drawn or heard (a played clip is printed).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -116,7 +116,12 @@ namespace UnityEngine
 		public bool loop;
 		[NonSerialized] bool playing;
 		public bool isPlaying { get { return playing; } }
-		public void Play() { playing = true; }
+		/// <summary>Nothing is heard: prints the clip that would be heard (a muted source plays silently).</summary>
+		public void Play()
+		{
+			playing = true;
+			if (clip != null && !mute) Console.WriteLine("[sound] " + clip.name);
+		}
 		public void Stop() { playing = false; }
 	}
 
