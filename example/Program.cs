@@ -45,6 +45,8 @@ static class Program
 		["ItemObjs"] = Enumerable.Repeat(new[] { typeof(BoxCollider2D) }, ArrayLength).ToArray(),
 		["MovieAdItemGO"] = new[] { new[] { typeof(BoxCollider2D) } },
 		["FloorSpriteGameObject"] = new[] { new[] { typeof(SpriteRenderer) } },
+		["BalloonTransform"] = new[] { new[] { typeof(BalloonController) } },
+		["CountNumberTransform"] = new[] { new[] { typeof(BalloonController) } },
 	};
 
 	// Array lengths: as many as the scene holds where the scripts walk the whole array, else enough for every index.
@@ -180,6 +182,15 @@ static class Program
 			?? throw new Exception("no object named " + name);
 	}
 
+	/// <summary>An object by NAME, or by NAME/i/j/... (child indices).</summary>
+	static GameObject At(string path)
+	{
+		var parts = path.Split('/');
+		Transform t = Named(parts[0]).transform;
+		foreach (var i in parts.Skip(1)) t = t.GetChild(int.Parse(i));
+		return t.gameObject;
+	}
+
 	static void Run(float seconds)
 	{
 		int frames = (int)Math.Round(seconds / Time.deltaTime);
@@ -199,7 +210,9 @@ static class Program
 				Engine.Frame();
 				break;
 			case "click":
-				Click(Named(c[1]), c[2], c.Length > 3 ? Named(c[3]) : null);
+				GameObject target = c.Length > 3 ? At(c[3]) : null;
+				if (target != null && !target.activeInHierarchy) { Console.WriteLine("Host: " + c[3] + " is not shown"); break; }
+				Click(Named(c[1]), c[2], target);
 				Engine.Frame();
 				break;
 			case "press":
