@@ -55,6 +55,10 @@ static class Program
 	};
 	const int ArrayLength = 16;
 
+	// Fields the real prefabs leave empty or point elsewhere (script.field): the fever tap canvas's
+	// AnimationController serves no mini game, and its DestroyObject is the canvas itself.
+	static readonly HashSet<string> Unfilled = new HashSet<string> { "AnimationController.MiniGameGameStartController", "AnimationController.DestroyObject" };
+
 	static void Main(string[] args)
 	{
 		Console.OutputEncoding = System.Text.Encoding.UTF8;
@@ -130,7 +134,7 @@ static class Program
 		{
 			foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
 			{
-				if (f.IsStatic || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetCustomAttribute<HideInInspector>() != null) continue;
+				if (f.IsStatic || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetCustomAttribute<HideInInspector>() != null || Unfilled.Contains(t.Name + "." + f.Name)) continue;
 				Type ft = f.FieldType;
 				if (ft == typeof(string[]) && f.GetValue(owner) is null or string[] { Length: 0 })
 				{
@@ -167,6 +171,7 @@ static class Program
 		if (Carried.TryGetValue(field, out var carried) && Math.Max(index, 0) < carried.Length)
 			foreach (var script in carried[Math.Max(index, 0)])
 				Fill(go.AddComponent(script), go);
+		if (field == "FeverTapEventCanvas") go.GetComponent<AnimationController>().DestroyObject = go;
 		if (type == typeof(GameObject)) return go;
 		return go.GetComponent(type);
 	}

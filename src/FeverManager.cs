@@ -247,7 +247,7 @@ namespace Solleren
 			int itemInsCount = UnityEngine.Random.Range(Config.INSTANTIATE_FEVER_ITEM_COUNT[0], Config.INSTANTIATE_FEVER_ITEM_COUNT[1]);
 			Hashtable ht = new Hashtable ();
 			ht.Add ("from", 0f);
-			ht.Add ("to", itemInsCount);
+			ht.Add ("to", itemInsCount * Config.INSTANTIATE_FEVER_ITEM_SPAN_TIME);
 			ht.Add ("time", itemInsCount * Config.INSTANTIATE_FEVER_ITEM_SPAN_TIME);
 			// The update and complete callbacks are found by name through SendMessage on this
 			// object, so renaming the methods breaks them silently.
