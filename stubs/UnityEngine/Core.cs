@@ -229,7 +229,8 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public string text { get; private set; } = "";
 		public string error { get; private set; }
-		public bool isDone { get { return task.IsCompleted; } }
+		// A poll while the request is pending takes up to one frame of real time, as a frame does in Unity.
+		public bool isDone { get { return task.Wait(TimeSpan.FromSeconds(Time.deltaTime)); } }
 
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
