@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Solleren.Tests
+{
+	public class AdsTests
+	{
+		[Fact]
+		public void LaunchShowsTheBannerTheIconAdAndInterstitials()
+		{
+			var game = Game.Returning().Run("wait 3\nanswer\npause\nresume\nwait 2\n");
+			Assert.DoesNotContain("Exception", game.Output);
+			Assert.Contains("[push] initialized", game.Output);
+			Assert.Contains("[ad] banner TopNendAdBanner shown", game.Output);
+			Assert.Contains("[webview] shown file://" + Path.Combine(game.Data, "nativeAd.html"), game.Output);
+			Assert.Equal(2, game.Output.Split("[ad] interstitial shown").Length - 1);
+		}
+
+		[Fact]
+		public void MovieAdItemVideoGrantsOneHundredCoinsOnline()
+		{
+			using var server = new HttpListener();
+			int port = FreePort();
+			server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			server.Start();
+			Task.Run(() => { while (server.IsListening) try { server.GetContext().Response.Close(); } catch { } });
+
+			var game = Game.Returning(("IsActMvAdItmPrf", "True")).Run(
+				"wait 7\ntap MovieAdItem\nwait 1\npress DialogMovieAdManager/3\nwait 2\npress DialogMovieAdManager/7\nwait 1\nscreen\n",
+				1, "--online", "--net", "http://127.0.0.1:" + port);
+			server.Stop();
+			Assert.DoesNotContain("Exception", game.Output);
+			Assert.Contains("[ad] video shown", game.Output);
+			Assert.Contains("MessageText: 100Ｇ", game.Output);
+			Assert.Contains("FloorHeaderCoinText: 100", game.Output);
+			Assert.Equal("100", game.Pref("PlayerCoin"));
+			Assert.Equal("False", game.Pref("IsActMvAdItmPrf"));
+		}
+
+		[Fact]
+		public void OfflineTheLoadAndTheVideoAreRefused()
+		{
+			var game = Game.Returning(("IsReviewEnded", "True"))
+				.Run("wait 3\nanswer\nclick FeverButton ClickEventFeverButton\nwait 1\npress DialogMovieAdManager/3\nwait 1\nanswer\n");
+			Assert.Contains("[dialog] ネットワークに接続出来ません。", game.Output);
+			Assert.Contains("[dialog] 通信に失敗しました。", game.Output);
+			Assert.DoesNotContain("[ad] video shown", game.Output);
+			Assert.Equal("0", game.Pref("FeverCount"));
+		}
+
+		[Fact]
+		public void FeverVideoWaitsEightHoursAfterTheLast()
+		{
+			var game = Game.Returning(("IsReviewEnded", "True"), ("MvAdFeverSwTmPrf", DateTime.Now.Ticks.ToString()))
+				.Run("wait 3\nanswer\nclick FeverButton ClickEventFeverButton\nwait 1\n");
+			Assert.Contains("[dialog] フィーバーモード | 10分ぐらいでたまるぜ！", game.Output);
+		}
+
+		static int FreePort()
+		{
+			var l = new TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			int port = ((IPEndPoint)l.LocalEndpoint).Port;
+			l.Stop();
+			return port;
+		}
+	}
+}
