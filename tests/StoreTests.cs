@@ -19,7 +19,7 @@ namespace Solleren.Tests
 			Assert.Contains("[dialog] 開放 | 「Kyoto Univ」が", game.Output);
 			Assert.Contains("StoreContentsCanvas(Clone)/HeaderCoinText: 300", game.Output);
 			Assert.Contains("FloorHeaderCoinText: 300", game.Output);
-			Assert.Contains("> click StoreTopCanvas(Clone) ClickEventBack\n[ad] banner TopNendAdBanner shown", game.Output);
+			Assert.Matches(@"> click StoreTopCanvas\(Clone\) ClickEventBack\n(\[sound\].*\n)*\[ad\] banner TopNendAdBanner shown", game.Output);
 			Assert.Equal("True", game.Pref("KyotoHave"));
 			Assert.Equal("300", game.Pref("PlayerCoin"));
 
