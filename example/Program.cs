@@ -174,6 +174,8 @@ static class Program
 			foreach (var script in carried[Math.Max(index, 0)])
 				Fill(go.AddComponent(script), go);
 		if (field == "FeverTapEventCanvas") go.GetComponent<AnimationController>().DestroyObject = go;
+		// The tutorial canvas's touch button is wired in the prefab to TutorialManager.ClickEventTap(true).
+		if (field == "TutorialCanvas") go.transform.GetChild(2).GetChild(0).GetComponent<Button>().onClick.AddPersistentListener(() => TutorialManager.instance.ClickEventTap(true));
 		if (type == typeof(GameObject)) return go;
 		return go.GetComponent(type);
 	}

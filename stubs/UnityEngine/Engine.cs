@@ -354,7 +354,12 @@ namespace UnityEngine
 		static object Remap(object value, Dictionary<Object, Object> map)
 		{
 			if (value is Object o && map.TryGetValue(o, out var mapped)) return mapped;
-			if (value is UnityEngine.Events.UnityEventBase) return Activator.CreateInstance(value.GetType());
+			if (value is UnityEngine.Events.UnityEventBase ev)
+			{
+				var copy = (UnityEngine.Events.UnityEventBase)Activator.CreateInstance(value.GetType());
+				copy.persistentCalls.AddRange(ev.persistentCalls);
+				return copy;
+			}
 			if (value is Array arr && typeof(Object).IsAssignableFrom(arr.GetType().GetElementType()))
 			{
 				var copy = (Array)arr.Clone();

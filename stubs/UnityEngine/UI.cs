@@ -10,6 +10,9 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		protected readonly List<UnityAction> listeners = new List<UnityAction>();
+		// The calls wired in the scene or prefab (the inspector's list): Instantiate copies them,
+		// RemoveAllListeners keeps them, Invoke calls them first.
+		internal readonly List<UnityAction> persistentCalls = new List<UnityAction>();
 		public void RemoveAllListeners() { listeners.Clear(); }
 	}
 
@@ -17,8 +20,10 @@ namespace UnityEngine.Events
 	{
 		public void AddListener(UnityAction call) { listeners.Add(call); }
 		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
+		public void AddPersistentListener(UnityAction call) { persistentCalls.Add(call); }
 		public void Invoke()
 		{
+			foreach (var l in persistentCalls.ToArray()) l();
 			foreach (var l in listeners.ToArray()) l();
 		}
 		public int ListenerCount { get { return listeners.Count; } }
