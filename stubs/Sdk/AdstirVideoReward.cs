@@ -18,14 +18,8 @@ public static class AdstirVideoReward
 	/// </summary>
 	public static bool IsEnable { get; set; }
 
-	public static string Media { get; private set; }
-	public static int[] Spots { get; private set; }
-	public static bool Paused { get; private set; }
-
 	public static void Init(string media, int[] spots)
 	{
-		Media = media;
-		Spots = spots;
 	}
 
 	public static void Load(int spot)
@@ -56,11 +50,9 @@ public static class AdstirVideoReward
 
 	public static void AndroidPause()
 	{
-		Paused = true;
 	}
 
 	public static void AndroidResume()
 	{
-		Paused = false;
 	}
 }

@@ -80,14 +80,6 @@ public class DialogManager
 	}
 
 	/// <summary>
-	/// For the host: whether a dialog is open.
-	/// </summary>
-	public bool IsOpen
-	{
-		get { return openDialogs.Count > 0; }
-	}
-
-	/// <summary>
 	/// For the host: answers the newest open dialog. A submit dialog's one button answers true
 	/// whatever is given; a select dialog takes "yes" (true) or "no" (false); a custom dialog
 	/// passes the result as given ("decide1", "decide2", "decide3"). Returns false when no dialog

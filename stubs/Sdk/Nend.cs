@@ -12,7 +12,7 @@ namespace NendUnityPlugin.AD
 	/// </summary>
 	public class NendAdBanner : MonoBehaviour
 	{
-		public bool Shown { get; private set; }
+		private bool Shown;
 
 		public void Show()
 		{
@@ -48,28 +48,18 @@ namespace NendUnityPlugin.AD
 			}
 		}
 
-		public string ApiKey { get; private set; }
-		public string SpotId { get; private set; }
-		public int ShownCount { get; private set; }
-
 		public void Load(string apiKey, string spotId)
 		{
-			ApiKey = apiKey;
-			SpotId = spotId;
 		}
 
-		/// <summary>
-		/// Shows the ad of the spot given to Load.
-		/// </summary>
 		public void Show()
 		{
-			Show(SpotId);
+			Console.WriteLine("[ad] interstitial shown");
 		}
 
 		public void Show(string spotId)
 		{
-			ShownCount++;
-			Console.WriteLine("[ad] interstitial shown");
+			Show();
 		}
 	}
 }

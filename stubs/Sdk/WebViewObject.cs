@@ -1,18 +1,13 @@
 // Stand-in for WebViewObject, the plugin that lays a native web view over the game.
-// This is a stand-in: no page is rendered; it keeps the url, margins and visibility and prints
+// This is a stand-in: no page is rendered; it keeps the url and visibility and prints
 // one line when the view becomes visible.
 using System;
 using UnityEngine;
 
 public class WebViewObject : MonoBehaviour
 {
-	public string Url { get; private set; }
-	public bool Visible { get; private set; }
-	public int BackgroundColor { get; private set; }
-	public int Left { get; private set; }
-	public int Top { get; private set; }
-	public int Right { get; private set; }
-	public int Bottom { get; private set; }
+	private string Url;
+	private bool Visible;
 
 	/// <summary>
 	/// cb would receive the page's messages; the stand-in page sends none.
@@ -28,15 +23,10 @@ public class WebViewObject : MonoBehaviour
 
 	public void SetBackgroundColor(int color)
 	{
-		BackgroundColor = color;
 	}
 
 	public void SetMargins(int left, int top, int right, int bottom)
 	{
-		Left = left;
-		Top = top;
-		Right = right;
-		Bottom = bottom;
 	}
 
 	public void SetVisibility(bool v)

@@ -26,7 +26,6 @@ namespace UnityEngine.Events
 			foreach (var l in persistentCalls.ToArray()) l();
 			foreach (var l in listeners.ToArray()) l();
 		}
-		public int ListenerCount { get { return listeners.Count; } }
 	}
 }
 
