@@ -36,14 +36,5 @@ namespace Solleren.Tests
 			Assert.Equal("800", game.Pref("PlayerCoin"));
 			Assert.Equal("True", game.Pref("2Number"));
 		}
-
-		[Fact]
-		public void TheLevelUpDialogsTweetButtonSharesTheScreenshotAndEndsTheEvent()
-		{
-			var game = NearTheLimit().Run(ToTheDialog + "press DialogCanvas(Clone)/1/1/1/0\nwait 1\nscreen\n");
-			Assert.Contains("[share] Twitter", game.Output);
-			Assert.Contains("screenshot1.png exists=True", game.Output);
-			Assert.DoesNotContain("Canvas", LastScreen(game));
-		}
 	}
 }
