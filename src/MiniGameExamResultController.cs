@@ -29,8 +29,8 @@ namespace Solleren
 
         private void Start()
         {
-            RatioText.text = "+" + MiniGameManager.instance.ExaminationDeviation.ToString();
-            DeviationText.text = "勝利確率：" + MiniGameManager.instance.ExaminationRatio.ToString() + "％";
+            DeviationText.text = "+" + MiniGameManager.instance.ExaminationDeviation.ToString();
+            RatioText.text = "勝利確率：" + MiniGameManager.instance.ExaminationRatio.ToString() + "％";
             // The ratio is a percentage, so dividing by 100 gives the 0 to 1 fill amount. For
             // example, 45 gives 0.45.
             BarImage.fillAmount = MiniGameManager.instance.ExaminationRatio / 100f;

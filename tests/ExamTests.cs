@@ -16,11 +16,12 @@ namespace Solleren.Tests
 				"wait 3\nclick Floor OnClickExam\nwait 1\nscreen\npress MiniGameGOs0(Clone)/2\nwait 1\n" +
 				string.Concat(Enumerable.Repeat("click TalkEventCanvas(Clone) NextTalk\nwait 1\n", 4)) +
 				"screen\nclick MiniGameGOs1(Clone) ClickEventMiniGameStart\nwait 1\n" + Question + Question + "wait 2\n" +
-				"click MiniGameGOs3(Clone) ClickEventShowResultButton\nclick MiniGameGOs3(Clone) ClickEventResultJudgment\nwait 2\nscreen\n" +
+				"click MiniGameGOs3(Clone) ClickEventShowResultButton\nscreen\nclick MiniGameGOs3(Clone) ClickEventResultJudgment\nwait 2\nscreen\n" +
 				"click MiniGameGOs4(Clone) ClickEventClose\nwait 2\nscreen\n", seed: 3);
 			Assert.DoesNotContain("Exception", game.Output);
 			Assert.Contains("MiniGameGOs0(Clone)/CureCountText: 残り：3回", game.Output);
 			Assert.Contains("MiniGameGOs1(Clone)/3/0: 合格率：20％", game.Output);
+			Assert.Contains("MiniGameGOs3(Clone)/RatioText: 勝利確率：", game.Output);
 			Assert.Contains("MiniGameGOs4(Clone)/MessageText: Passed Asia!", game.Output);
 			Assert.Contains("[ad] banner TopNendAdBanner shown", game.Output.Substring(game.Output.LastIndexOf("ClickEventClose")));
 			Assert.Equal("True", game.Pref("AsiaSuccessExperienced"));
