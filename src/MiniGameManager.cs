@@ -246,6 +246,7 @@ namespace Solleren
                         // TALK builds the exam data first; InitMiniGameUI then reads
                         // MiniGameClassInstance.Tag, so this order must stay.
                         InitUniversity();
+                        FloorManager.instance.FloorSetup(FloorManager.EventTypeEnum.MINI_GAME);
 
 
                         break;
