@@ -14,7 +14,7 @@ namespace Solleren.Tests
 		{
 			var game = Game.Returning().Run(
 				"wait 3\nclick Floor OnClickExam\nwait 1\nscreen\npress MiniGameGOs0(Clone)/2\nwait 1\n" +
-				string.Concat(Enumerable.Repeat("click TalkEventCanvas(Clone) NextTalk\nwait 1\n", 4)) +
+				Game.Talk(4) +
 				"screen\nclick MiniGameGOs1(Clone) ClickEventMiniGameStart\nwait 1\n" + Question + Question + "wait 2\n" +
 				"click MiniGameGOs3(Clone) ClickEventShowResultButton\nscreen\nclick MiniGameGOs3(Clone) ClickEventResultJudgment\nwait 2\nscreen\n" +
 				"click MiniGameGOs4(Clone) ClickEventClose\nwait 2\nscreen\n", seed: 3);

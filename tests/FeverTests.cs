@@ -13,15 +13,7 @@ answer yes
 click FeverButton ClickEventFeverButton
 wait 1
 screen
-click TalkEventCanvas(Clone) NextTalk
-wait 0.5
-click TalkEventCanvas(Clone) NextTalk
-wait 0.5
-click TalkEventCanvas(Clone) NextTalk
-wait 0.5
-click TalkEventCanvas(Clone) NextTalk
-wait 0.5
-press FeverTapEventCanvas(Clone)/1
+" + Game.Talk(4) + @"press FeverTapEventCanvas(Clone)/1
 click FeverTapEventCanvas(Clone) DestroyGameObject
 wait 27
 press FeverTapEventCanvas(Clone)/1

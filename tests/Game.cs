@@ -59,5 +59,11 @@ namespace Solleren.Tests
 		}
 
 		public string Pref(string key) { return Prefs.TryGetValue(key, out var v) ? v : null; }
+
+		/// <summary>Input that taps through the open talk, one line a second.</summary>
+		public static string Talk(int taps)
+		{
+			return string.Concat(Enumerable.Repeat("click TalkEventCanvas(Clone) NextTalk\nwait 1\n", taps));
+		}
 	}
 }

@@ -1,4 +1,3 @@
-using System.Linq;
 using Xunit;
 
 namespace Solleren.Tests
@@ -13,7 +12,7 @@ namespace Solleren.Tests
 
 		// The pickup, the walk off, the talk (its lines and the extra scroll steps), the walk in, the dialog.
 		static readonly string ToTheDialog = "wait 2\ntap item1\nwait 8\nscreen\n"
-			+ string.Concat(Enumerable.Repeat("click TalkEventCanvas(Clone) NextTalk\nwait 1\n", 4)) + "wait 5\nscreen\n";
+			+ Game.Talk(4) + "wait 5\nscreen\n";
 
 		static string LastScreen(Game game)
 		{

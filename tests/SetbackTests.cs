@@ -1,15 +1,9 @@
-using System.Linq;
 using Xunit;
 
 namespace Solleren.Tests
 {
 	public class SetbackTests
 	{
-		static string Talk(int taps)
-		{
-			return string.Concat(Enumerable.Repeat("click TalkEventCanvas(Clone) NextTalk\nwait 1\n", taps));
-		}
-
 		static string LastScreen(Game game)
 		{
 			return game.Output.Substring(game.Output.LastIndexOf("> screen"));
@@ -20,10 +14,10 @@ namespace Solleren.Tests
 		public void TheRealSetbackRunsThroughResultStatusAndPrologueBackHomeAtLevel0()
 		{
 			var game = Game.Returning(("PlayerLevel", 2), ("PlayerDeviation", "32.5"), ("CurrentItemCount", 2), ("PlayerCoin", 500))
-				.Run("wait 2\ntap item1\nwait 1\nscreen\n" + Talk(4) + "screen\n"
+				.Run("wait 2\ntap item1\nwait 1\nscreen\n" + Game.Talk(4) + "screen\n"
 					+ "click SetbackItemResultCanvas(Clone) ClickEventShowHideContent\nclick SetbackItemResultCanvas(Clone) ClickEventTwitterShare\nwait 1\n"
 					+ "click SetbackItemResultCanvas(Clone) ClickEventClose\nwait 1\nscreen\n"
-					+ "click SetbackStatusCanvas(Clone) ClickEventRoninStart\nwait 1\nscreen\n" + Talk(3) + "wait 2\nscreen\n", 248);
+					+ "click SetbackStatusCanvas(Clone) ClickEventRoninStart\nwait 1\nscreen\n" + Game.Talk(3) + "wait 2\nscreen\n", 248);
 			Assert.DoesNotContain("Exception", game.Output);
 			Assert.Contains("TalkLeftNode(Clone)/0/0: Oh no, item1!", game.Output);
 			Assert.Contains("SetbackItemResultCanvas(Clone)/ReasonTitleText: Broke the pencil", game.Output);
@@ -51,7 +45,7 @@ namespace Solleren.Tests
 		public void TheFakeSetbackTalksAndReturnsHomeWithNothingLost()
 		{
 			var game = Game.Returning(("PlayerLevel", 1), ("PlayerDeviation", "31"), ("CurrentItemCount", 2), ("PlayerCoin", 500))
-				.Run("wait 2\ntap item1\nwait 1\nscreen\n" + Talk(4) + "screen\n", 172);
+				.Run("wait 2\ntap item1\nwait 1\nscreen\n" + Game.Talk(4) + "screen\n", 172);
 			Assert.DoesNotContain("Exception", game.Output);
 			Assert.Contains("TalkLeftNode(Clone)/0/0: Careful with item1!", game.Output);
 			Assert.DoesNotContain("Canvas", LastScreen(game));

@@ -38,14 +38,7 @@ answer yes
 wait 10
 tap item1
 wait 6
-click TalkEventCanvas(Clone) NextTalk
-wait 0.5
-click TalkEventCanvas(Clone) NextTalk
-wait 0.5
-click TalkEventCanvas(Clone) NextTalk
-wait 0.5
-click TalkEventCanvas(Clone) NextTalk
-wait 10
+" + Game.Talk(4) + @"wait 10
 press DialogCanvas(Clone)/1/1/1/0
 press DialogCanvas(Clone)/1/1/1/0
 ");

@@ -7,7 +7,6 @@ namespace Solleren.Tests
 	{
 		static string Repeat(string lines, int n) { return string.Concat(Enumerable.Repeat(lines, n)); }
 		const string Touch = "press TutorialCanvas(Clone)/2/0\nwait 1\n";
-		static readonly string Talk = "click TalkEventCanvas(Clone) NextTalk\nwait 1\n";
 		static readonly string Question = Repeat("click MiniGameGOs2(Clone) SlideIn\n", 5) + "press MiniGameGOs2(Clone)/4\nwait 1\n";
 
 		[Fact]
@@ -15,15 +14,15 @@ namespace Solleren.Tests
 		{
 			var game = new Game().Run(
 				// prologue; the offline dialog is closed once the tutorial canvas has the screen
-				"wait 2\n" + Repeat(Talk, 5) + "wait 2\nanswer yes\n" + Touch + Touch +
+				"wait 2\n" + Game.Talk(5) + "wait 2\nanswer yes\n" + Touch + Touch +
 				// the pointed item, then the nine spawned items up to the level-up and its talk
-				"tap item1\nwait 3\nscreen\n" + Repeat("tap item1\nwait 3\n", 7) + "wait 3\n" + Repeat(Talk, 4) + "wait 8\nscreen\n" +
+				"tap item1\nwait 3\nscreen\n" + Repeat("tap item1\nwait 3\n", 7) + "wait 3\n" + Game.Talk(4) + "wait 8\nscreen\n" +
 				// the exam from the floor button fails; the ronin prologue leads to the store steps
-				Touch + "click Floor OnClickExam\nwait 1\npress MiniGameGOs0(Clone)/2\nwait 1\n" + Repeat(Talk, 4) +
+				Touch + "click Floor OnClickExam\nwait 1\npress MiniGameGOs0(Clone)/2\nwait 1\n" + Game.Talk(4) +
 				"click MiniGameGOs1(Clone) ClickEventMiniGameStart\nwait 1\n" + Question + Question + "wait 2\n" +
 				"click MiniGameGOs3(Clone) ClickEventShowResultButton\nclick MiniGameGOs3(Clone) ClickEventResultJudgment\nwait 3\nscreen\n" +
 				"click MiniGameGOs5(Clone) ClickEventClose\nwait 2\nclick SetbackStatusCanvas(Clone) ClickEventRoninStart\nwait 2\n" +
-				Repeat(Talk, 3) + "wait 3\n" + Touch + Touch + "screen\nclick Floor OnClickStore\nwait 1\nscreen\n");
+				Game.Talk(3) + "wait 3\n" + Touch + Touch + "screen\nclick Floor OnClickStore\nwait 1\nscreen\n");
 			string o = game.Output;
 			Assert.DoesNotContain("Exception", o);
 			Assert.Contains("TutorialCanvas(Clone)/2/0/0: Collect the items to level up!", o);
