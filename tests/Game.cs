@@ -58,6 +58,9 @@ namespace Solleren.Tests
 			}
 		}
 
+		/// <summary>What the last `screen` command printed, to the end of the output.</summary>
+		public string LastScreen { get { return Output.Substring(Output.LastIndexOf("> screen")); } }
+
 		public string Pref(string key) { return Prefs.TryGetValue(key, out var v) ? v : null; }
 
 		/// <summary>Input that taps through the open talk, one line a second.</summary>

@@ -14,11 +14,6 @@ namespace Solleren.Tests
 		static readonly string ToTheDialog = "wait 2\ntap item1\nwait 8\nscreen\n"
 			+ Game.Talk(4) + "wait 5\nscreen\n";
 
-		static string LastScreen(Game game)
-		{
-			return game.Output.Substring(game.Output.LastIndexOf("> screen"));
-		}
-
 		[Fact]
 		public void AnItemPickupAtTheLimitRunsTheLevelUpToItsDialogAndOkGoesHome()
 		{
@@ -28,7 +23,7 @@ namespace Solleren.Tests
 			Assert.Contains("DialogCanvas(Clone)/1/0/1/0/0: Student 1", game.Output);
 			Assert.Contains("DialogCanvas(Clone)/1/0/1/0/2/0: Level 1 student.", game.Output);
 			Assert.Contains("DialogCanvas(Clone)/1/0/1/0/3/0: Hello from level 1.", game.Output);
-			string home = LastScreen(game);
+			string home = game.LastScreen;
 			Assert.DoesNotContain("Canvas", home);
 			Assert.Contains("FloorHeaderCoinText: 800", home);
 			Assert.Equal("1", game.Pref("PlayerLevel"));

@@ -4,11 +4,6 @@ namespace Solleren.Tests
 {
 	public class SetbackTests
 	{
-		static string LastScreen(Game game)
-		{
-			return game.Output.Substring(game.Output.LastIndexOf("> screen"));
-		}
-
 		// Seed 248: the pickup rolls the 1 % event, then item1's 10 % setback: the real one.
 		[Fact]
 		public void TheRealSetbackRunsThroughResultStatusAndPrologueBackHomeAtLevel0()
@@ -27,7 +22,7 @@ namespace Solleren.Tests
 			Assert.Contains("SetbackStatusCanvas(Clone)/RatioValueText: しぼう確率:10% → 0%", game.Output);
 			Assert.Contains("SetbackStatusCanvas(Clone)/BonusValueText: レベルボーナス 0% → 15%", game.Output);
 			Assert.Contains("TalkRightNode(Clone)/0/0: Let's start again.", game.Output);
-			string home = LastScreen(game);
+			string home = game.LastScreen;
 			Assert.DoesNotContain("Canvas", home);
 			Assert.Contains("FloorHeaderRetakeCountText: 1代目", home);
 			Assert.Contains("FloorHeaderCoinText: 700", home);
@@ -48,7 +43,7 @@ namespace Solleren.Tests
 				.Run("wait 2\ntap item1\nwait 1\nscreen\n" + Game.Talk(4) + "screen\n", 172);
 			Assert.DoesNotContain("Exception", game.Output);
 			Assert.Contains("TalkLeftNode(Clone)/0/0: Careful with item1!", game.Output);
-			Assert.DoesNotContain("Canvas", LastScreen(game));
+			Assert.DoesNotContain("Canvas", game.LastScreen);
 			Assert.Equal("1", game.Pref("PlayerLevel"));
 			Assert.Equal("0", game.Pref("PlayerDeadCount"));
 			Assert.Equal("500", game.Pref("PlayerCoin"));
