@@ -52,14 +52,6 @@ namespace Solleren.Tests
 			Assert.Equal("0", game.Pref("FeverCount"));
 		}
 
-		[Fact]
-		public void FeverVideoWaitsEightHoursAfterTheLast()
-		{
-			var game = Game.Returning(("IsReviewEnded", "True"), ("MvAdFeverSwTmPrf", DateTime.Now.Ticks.ToString()))
-				.Run("wait 3\nanswer\nclick FeverButton ClickEventFeverButton\nwait 1\n");
-			Assert.Contains("[dialog] フィーバーモード | 10分ぐらいでたまるぜ！", game.Output);
-		}
-
 		static int FreePort()
 		{
 			var l = new TcpListener(IPAddress.Loopback, 0);

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
 
 namespace Solleren.Tests
 {
@@ -29,6 +32,12 @@ namespace Solleren.Tests
 
 		public Game Run(string input, int seed = 1, params string[] options)
 		{
+			return Run(seed, options, output => input);
+		}
+
+		/// <summary>One run in steps: each step gets the output so far and gives the next input.</summary>
+		public Game Run(int seed, string[] options, params Func<string, string>[] steps)
+		{
 			var info = new ProcessStartInfo("dotnet")
 			{
 				RedirectStandardInput = true,
@@ -41,13 +50,31 @@ namespace Solleren.Tests
 				info.ArgumentList.Add(a);
 			using var p = Process.Start(info);
 			var stderr = p.StandardError.ReadToEndAsync();
-			var stdout = p.StandardOutput.ReadToEndAsync();
-			p.StandardInput.Write(input.Replace("\r", ""));
+			var stdout = new StringBuilder();
+			p.OutputDataReceived += (s, e) => { if (e.Data != null) lock (stdout) stdout.Append(e.Data).Append('\n'); };
+			p.BeginOutputReadLine();
+			int commands = 0;
+			var until = DateTime.Now.AddMinutes(2);
+			for (int i = 0; i < steps.Length; i++)
+			{
+				string input;
+				lock (stdout) input = steps[i](Output + stdout).Replace("\r", "");
+				p.StandardInput.Write(input);
+				if (i == steps.Length - 1) break;
+				// The next step waits for `wait 0` to be echoed: by then every command before it has run.
+				p.StandardInput.Write("wait 0\n");
+				p.StandardInput.Flush();
+				commands += (input + "wait 0").Split('\n').Count(l => l.Trim().Length > 0 && !l.Trim().StartsWith("#"));
+				while (!p.HasExited && DateTime.Now < until && Regex.Matches(Snapshot(stdout), "^> ", RegexOptions.Multiline).Count < commands) Thread.Sleep(10);
+			}
 			p.StandardInput.Close();
 			if (!p.WaitForExit(120000)) { p.Kill(); throw new TimeoutException(Output); }
-			Output += stdout.Result + stderr.Result;
+			p.WaitForExit();
+			Output += stdout + stderr.Result;
 			return this;
 		}
+
+		static string Snapshot(StringBuilder b) { lock (b) return b.ToString(); }
 
 		public Dictionary<string, string> Prefs
 		{

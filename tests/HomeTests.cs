@@ -42,21 +42,17 @@ namespace Solleren.Tests
 		static string TapPlayer(int times) { return "wait 2\n" + string.Concat(Enumerable.Repeat("tap Player\n", times)) + "screen\n"; }
 
 		[Fact]
-		public void The30thPlayerTapSpawnsTheMovieAdItem()
+		public void The30thPlayerTapSpawnsTheMovieAdItemOrInItsCooldownAPlainItem()
 		{
 			var game = Game.Returning().Run(TapPlayer(30));
 			Assert.Contains("[sound] efectes7", game.Output);
 			Assert.Contains("CountNumberTransform(Clone)/0: 29", game.Output);
 			Assert.Equal("True", game.Pref("IsActMvAdItmPrf"));
 			Assert.Equal("1", game.Pref("CurrentItemCount"));
-		}
 
-		[Fact]
-		public void InTheMovieAdCooldownThe30thPlayerTapSpawnsAPlainItem()
-		{
-			var game = Game.Returning(("MvAdItmSwTmPrf", MinutesAgo(60))).Run(TapPlayer(30));
-			Assert.Null(game.Pref("IsActMvAdItmPrf"));
-			Assert.Equal("2", game.Pref("CurrentItemCount"));
+			var cooldown = Game.Returning(("MvAdItmSwTmPrf", MinutesAgo(60))).Run(TapPlayer(30));
+			Assert.Null(cooldown.Pref("IsActMvAdItmPrf"));
+			Assert.Equal("2", cooldown.Pref("CurrentItemCount"));
 		}
 
 		[Fact]
