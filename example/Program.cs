@@ -223,9 +223,7 @@ static class Program
 				Engine.Frame();
 				break;
 			case "press":
-				var parts = c[1].Split('/');
-				Transform t = Named(parts[0]).transform;
-				foreach (var i in parts.Skip(1)) t = t.GetChild(int.Parse(i));
+				Transform t = At(c[1]).transform;
 				if (t.GetComponent<Button>().interactable) t.GetComponent<Button>().onClick.Invoke();
 				else Console.WriteLine("Host: the button is not interactable");
 				Engine.Frame();

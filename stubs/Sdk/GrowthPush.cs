@@ -6,7 +6,6 @@ public class GrowthPush
 {
 	public enum Environment
 	{
-		Development,
 		Production
 	}
 

@@ -50,14 +50,13 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public virtual Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public override Bounds bounds
+		public Bounds bounds
 		{
 			get
 			{
@@ -113,7 +112,6 @@ namespace UnityEngine
 		public float volume = 1;
 		public float pitch = 1;
 		public bool mute;
-		public bool loop;
 		[NonSerialized] bool playing;
 		public bool isPlaying { get { return playing; } }
 		/// <summary>Nothing is heard: prints the clip that would be heard (a muted source plays silently).</summary>
@@ -122,7 +120,6 @@ namespace UnityEngine
 			playing = true;
 			if (clip != null && !mute) Console.WriteLine("[sound] " + clip.name);
 		}
-		public void Stop() { playing = false; }
 	}
 
 	public class Animator : Behaviour

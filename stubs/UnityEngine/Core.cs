@@ -15,11 +15,11 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float deltaTime { get { return 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30); } }
+		public static float deltaTime { get { return 1f / 30; } }
 		public static float time { get; internal set; }
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+	public enum ScreenOrientation { Portrait, AutoRotation }
 
 	public static class Screen
 	{
@@ -28,7 +28,7 @@ namespace UnityEngine
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began }
 
 	public struct Touch
 	{
@@ -49,7 +49,6 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public static int targetFrameRate { get; set; } = -1;
 		public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "solleren");
 		/// <summary>A host setting: NotReachable unless the host is started with --online.</summary>
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
@@ -91,7 +90,6 @@ namespace UnityEngine
 						if (parts.Length < 3) continue;
 						string v = Unescape(string.Join("\t", parts.Skip(2)));
 						if (parts[1] == "int") values[parts[0]] = int.Parse(v, CultureInfo.InvariantCulture);
-						else if (parts[1] == "float") values[parts[0]] = float.Parse(v, CultureInfo.InvariantCulture);
 						else values[parts[0]] = v;
 					}
 				return values;
@@ -102,13 +100,9 @@ namespace UnityEngine
 		static string Unescape(string s) { return s.Replace("\\n", "\n").Replace("\\\\", "\\"); }
 
 		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0) { return Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
 		public static void SetInt(string key, int value) { Values[key] = value; }
-		public static void SetFloat(string key, float value) { Values[key] = value; }
 		public static void SetString(string key, string value) { Values[key] = value ?? ""; }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
 		public static void DeleteAll() { Values.Clear(); }
 
 		public static void Save()
@@ -117,8 +111,8 @@ namespace UnityEngine
 			var sb = new StringBuilder();
 			foreach (var pair in Values.OrderBy(p => p.Key, StringComparer.Ordinal))
 			{
-				string type = pair.Value is int ? "int" : pair.Value is float ? "float" : "string";
-				string v = pair.Value is float f ? f.ToString(CultureInfo.InvariantCulture) : Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
+				string type = pair.Value is int ? "int" : "string";
+				string v = Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
 				sb.Append(pair.Key).Append('\t').Append(type).Append('\t').Append(Escape(v)).Append('\n');
 			}
 			File.WriteAllText(FilePath, sb.ToString());
@@ -136,7 +130,7 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 	}
 
-	public enum TextureFormat { RGB24, RGBA32, ARGB32 }
+	public enum TextureFormat { RGB24 }
 
 	public class Texture2D : Texture
 	{
@@ -165,16 +159,14 @@ namespace UnityEngine
 	public class Sprite : Object
 	{
 		public Texture2D texture { get; internal set; }
-		public Rect rect { get; internal set; }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, objectName = "Sprite" };
+			return new Sprite { texture = texture, objectName = "Sprite" };
 		}
 	}
 
 	public class AsyncOperation
 	{
-		public bool isDone { get { return true; } }
 	}
 
 	/// <summary>Reads Resources/ beside the game's assembly; paths match without regard to case.</summary>
@@ -201,7 +193,7 @@ namespace UnityEngine
 				return new TextAsset { text = File.ReadAllText(file), objectName = name };
 			var tex = new Texture2D(1, 1) { objectName = name };
 			tex.LoadImage(File.ReadAllBytes(file));
-			return new Sprite { texture = tex, rect = new Rect(0, 0, tex.width, tex.height), objectName = name };
+			return new Sprite { texture = tex, objectName = name };
 		}
 
 		public static Object Load(string path)
@@ -226,7 +218,6 @@ namespace UnityEngine
 	public class WWW
 	{
 		readonly Task task;
-		public string url { get; private set; }
 		public string text { get; private set; } = "";
 		public string error { get; private set; }
 		// A poll while the request is pending takes up to one frame of real time, as a frame does in Unity.
@@ -236,7 +227,6 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
-			this.url = url;
 			string target = url;
 			if (!string.IsNullOrEmpty(Application.NetRedirect))
 				target = Application.NetRedirect.TrimEnd('/') + new Uri(url).PathAndQuery;
@@ -272,7 +262,6 @@ namespace UnityEngine
 	public sealed class SpaceAttribute : Attribute
 	{
 		public SpaceAttribute() { }
-		public SpaceAttribute(float height) { }
 	}
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class RangeAttribute : Attribute

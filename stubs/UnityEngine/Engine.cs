@@ -40,17 +40,13 @@ namespace UnityEngine
 		/// <summary>The host sets this to fill a placeholder's own fields when it grows a component.</summary>
 		public static Action<Component> FillPlaceholderFields;
 
-		public static int FrameCount { get; private set; }
-
 		internal static void Register(GameObject go) { objects.Add(go); }
 
 		public static IEnumerable<GameObject> SceneObjects { get { return objects.Where(o => !o.destroyed); } }
 
 		public static GameObject CreateAsset(string name)
 		{
-			var go = new GameObject(name, true);
-			go.isPlaceholder = true;
-			return go;
+			return new GameObject(name, true);
 		}
 
 		public static void MarkPlaceholder(GameObject go) { go.isPlaceholder = true; }
@@ -89,8 +85,6 @@ namespace UnityEngine
 					var ps = m.GetParameters();
 					if (ps.Length == args.Length)
 						return Invoke(target, m, args);
-					if (ps.Length == 1 && args.Length == 0 && ps[0].HasDefaultValue)
-						return Invoke(target, m, new object[] { ps[0].DefaultValue });
 				}
 			}
 			return null;
@@ -169,7 +163,6 @@ namespace UnityEngine
 		/// <summary>One frame: Start for new behaviours, Update, coroutines, end of frame, destruction.</summary>
 		public static void Frame()
 		{
-			FrameCount++;
 			Time.time += Time.deltaTime;
 			foreach (var b in objects.ToList().Where(o => o.activeInHierarchy).SelectMany(Behaviours).ToList())
 				RunStart(b);
@@ -217,7 +210,6 @@ namespace UnityEngine
 				case WaitForEndOfFrame _: return endOfFrame;
 				case WaitForSeconds _: return !endOfFrame && Time.time >= c.resumeAt - 1e-4f;
 				case Coroutine other: return !endOfFrame && (other.done || other.stopped);
-				case WWW www: return !endOfFrame && www.isDone;
 				default: return !endOfFrame;
 			}
 		}
@@ -256,7 +248,6 @@ namespace UnityEngine
 				if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
 				c.waitingFor = y;
 				if (y is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
-				if (y is AsyncOperation) continue;
 				return;
 			}
 		}

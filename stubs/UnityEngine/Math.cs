@@ -16,7 +16,6 @@ namespace UnityEngine
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-		public static Vector2 operator *(float d, Vector2 a) { return a * d; }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
 		public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
@@ -26,15 +25,12 @@ namespace UnityEngine
 			if (m <= maxDistanceDelta || m == 0) return target;
 			return current + d * (maxDistanceDelta / m);
 		}
-		public override string ToString() { return "(" + x.ToString("0.00") + ", " + y.ToString("0.00") + ")"; }
 	}
 
 	public struct Vector3
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) : this(x, y, 0) { }
-		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
 		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
 		public static Vector3 down { get { return new Vector3(0, -1, 0); } }
@@ -43,16 +39,8 @@ namespace UnityEngine
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator *(float d, Vector3 a) { return a * d; }
-		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-5f; }
-		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
-		public override bool Equals(object o) { return o is Vector3 v && this == v; }
-		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode(); }
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-		public override string ToString() { return "(" + x.ToString("0.00") + ", " + y.ToString("0.00") + ", " + z.ToString("0.00") + ")"; }
 	}
 
 	/// <summary>Rotation kept as Euler angles in degrees (no quaternion maths is needed here).</summary>
@@ -68,11 +56,8 @@ namespace UnityEngine
 	{
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
-		public static Color black { get { return new Color(0, 0, 0, 1); } }
-		public override string ToString() { return "RGBA(" + r.ToString("0.00") + ", " + g.ToString("0.00") + ", " + b.ToString("0.00") + ", " + a.ToString("0.00") + ")"; }
 	}
 
 	public struct Color32
@@ -119,7 +104,6 @@ namespace UnityEngine
 		{
 			return minInclusive + (float)random.NextDouble() * (maxInclusive - minInclusive);
 		}
-		public static float value { get { return (float)random.NextDouble(); } }
 		public static Vector3 insideUnitSphere
 		{
 			get

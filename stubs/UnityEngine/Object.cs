@@ -27,10 +27,8 @@ namespace UnityEngine
 			return ReferenceEquals(x, y);
 		}
 		public static bool operator !=(Object x, Object y) { return !(x == y); }
-		public static implicit operator bool(Object o) { return !IsNull(o); }
 		public override bool Equals(object other) { return other is Object o ? this == o : (other == null && IsNull(this)); }
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		public static void Destroy(Object obj) { if (obj is not null) Engine.ScheduleDestroy(obj); }
 
@@ -53,7 +51,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool isPlaceholder;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
 		internal GameObject(string name, bool asset)
 		{
@@ -124,17 +121,12 @@ namespace UnityEngine
 		[NonSerialized] internal GameObject owner;
 		public GameObject gameObject { get { return owner; } internal set { owner = value; } }
 		public Transform transform { get { return owner.transform; } }
-		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
-		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component
 	{
 		public bool enabled = true;
-		public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -144,7 +136,6 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(routine); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stopped = true; }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -179,11 +170,7 @@ namespace UnityEngine
 		}
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value.x, value.y, value.z); } }
-		public Quaternion localRotation { get { return rotation; } set { rotation = value; } }
 
-		public int childCount { get { return children.Count; } }
-
-		public void SetParent(Transform newParent) { SetParent(newParent, true); }
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{
 			bool wasActive = gameObject.activeInHierarchy;
@@ -214,7 +201,6 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 
 		public void Translate(float x, float y, float z) { localPosition = localPosition + new Vector3(x, y, z); }
-		public void Translate(Vector3 v) { Translate(v.x, v.y, v.z); }
 	}
 
 	public class RectTransform : Transform
@@ -224,7 +210,5 @@ namespace UnityEngine
 		public Vector2 offsetMin;
 		public Vector2 offsetMax;
 		public Vector2 pivot = new Vector2(0.5f, 0.5f);
-		public Vector2 sizeDelta;
-		public Vector2 anchoredPosition;
 	}
 }
