@@ -12,15 +12,16 @@ namespace Solleren.Tests
 		// Each question: the answer buttons slide in (animation events), then the screen shows the question.
 		static readonly string Question = string.Concat(Enumerable.Repeat("click MiniGameGOs2(Clone) SlideIn\n", 5)) + "screen\n";
 
+		static readonly JsonElement Exams = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/Json/MiniGameExamination.json"))).RootElement;
+
 		/// <summary>Presses the button on screen that shows the question's right answer (or a wrong one), as MiniGameExamination.json gives it; the right one comes first and brings on the next question.</summary>
 		static Func<string, string> Answer(bool right)
 		{
 			return output =>
 			{
-				string screen = output.Substring(output.LastIndexOf("> screen"));
+				string screen = Game.LastScreenIn(output);
 				string question = Regex.Match(screen, "QuestionText: (.*)").Groups[1].Value;
-				var exams = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/Json/MiniGameExamination.json"))).RootElement;
-				string correct = exams.GetProperty("Asia").GetProperty("examinations").EnumerateArray().Single(e => e.GetProperty("question").GetString() == question)
+				string correct = Exams.GetProperty("Asia").GetProperty("examinations").EnumerateArray().Single(e => e.GetProperty("question").GetString() == question)
 					.GetProperty("answers").EnumerateArray().Single(a => a.GetProperty("answerResult").GetString() == "true").GetProperty("answer").GetString();
 				int button = Enumerable.Range(0, 4).First(i => (Regex.Match(screen, "AnsButtonTranses" + i + "/0: (.*)").Groups[1].Value == correct) == right);
 				return "press AnsButtonTranses" + button + "\nwait 1\n" + (right ? Question : "");

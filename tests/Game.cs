@@ -86,7 +86,9 @@ namespace Solleren.Tests
 		}
 
 		/// <summary>What the last `screen` command printed, to the end of the output.</summary>
-		public string LastScreen { get { return Output.Substring(Output.LastIndexOf("> screen")); } }
+		public string LastScreen { get { return LastScreenIn(Output); } }
+
+		public static string LastScreenIn(string output) { return output.Substring(output.LastIndexOf("> screen")); }
 
 		public string Pref(string key) { return Prefs.TryGetValue(key, out var v) ? v : null; }
 
