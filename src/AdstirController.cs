@@ -120,7 +120,8 @@ namespace Solleren
 
         /// <summary>
         /// Polls until IsLoaded: waits 1 s while a load is pending, otherwise checks the network,
-        /// starts a load and waits 10 s before checking again.
+        /// starts a load and waits 10 s before checking again. A failed network check ends the
+        /// polling, so the next Show starts it anew.
         /// </summary>
         IEnumerator InitLoad()
         {
@@ -145,8 +146,13 @@ namespace Solleren
                         Instance.Load();
                     }, () =>
                     {
+                        Instance.IsLoading = false;
                         Instance.AdStirExceptionError("ネットワークに接続出来ません。\nもしくは回線が貧弱です。\nネットワーク環境の良い場所で遊んで下さい。");
                     }));
+                    if (!Instance.IsLoading)
+                    {
+                        yield break;
+                    }
                     yield return new WaitForSeconds(10);
                 }
             }
@@ -218,6 +224,8 @@ namespace Solleren
             Instance.IsLoaded = false;
             if (Instance.IsShowed)
             {
+                // Each play grants one reward: a later completion needs a play of its own.
+                Instance.IsShowed = false;
                 Instance.IsCompleted = true;
                 if (Instance.CurrentAdstirMovieType == AdstirMovieType.COIN)
                 {

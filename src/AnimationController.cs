@@ -25,7 +25,7 @@ namespace Solleren
 
         /// <summary>
         /// Intensity drops by 2 each frame, so a shake starting at 18 runs 9 frames, 18 down to 2.
-        /// The target is not moved back to originPosition afterwards.
+        /// The target is moved back to originPosition afterwards.
         /// </summary>
         void Update()
         {
@@ -33,6 +33,10 @@ namespace Solleren
             {
                 targetTransf.position = originPosition + Random.insideUnitSphere * shake_intensity;
                 shake_intensity -= shake_decay;
+                if (shake_intensity <= 0)
+                {
+                    targetTransf.position = originPosition;
+                }
             } 
         }
 

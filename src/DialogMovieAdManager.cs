@@ -81,8 +81,8 @@ namespace Solleren
 			OkButton.onClick.RemoveAllListeners();
 			NoButton.onClick.RemoveAllListeners();
 
-			// One table is shared by both buttons, and each click adds "oncomplete"; Hashtable.Add
-			// throws on a duplicate key, so a second click of any button in the same dialog fails.
+			// One table is shared by both buttons, and a click adds "oncomplete"; Hashtable.Add
+			// throws on a duplicate key, so the first click of either button removes both listeners.
 			Hashtable hash1 = new Hashtable();
 			hash1.Add("scale", Vector3.one * 0.01f);
 			hash1.Add("time", 0.5f);
@@ -130,6 +130,9 @@ namespace Solleren
 			{
 					hash1.Add("oncomplete", "OnITweenCompletelScaleToSamllCancel");
 					iTween.ScaleTo(DialogParent.gameObject, hash1);
+
+					OkButton.onClick.RemoveAllListeners();
+					NoButton.onClick.RemoveAllListeners();
 			});
 
 			//-----------------------------------------------
@@ -259,6 +262,7 @@ namespace Solleren
 			ConfirmButton.onClick.AddListener(() =>
 			{
 				iTween.ScaleTo(DialogParent.gameObject, hash);
+				ConfirmButton.onClick.RemoveAllListeners();
 
 				// Only the coin reward refreshes the floor headers and plays the coin sound.
 				if (EventManager.instance.EventTypeVal == 22)

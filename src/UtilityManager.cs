@@ -85,12 +85,10 @@ namespace Solleren
             get
             {
                 // Builds a sprite from the file on disk; LoadImage resizes the texture to the
-                // PNG's own size, and ReadPixels then reads from the current render target, so
-                // this getter must run where reading the frame buffer is valid.
+                // PNG's own size. The texture stays uncompressed, so the share buttons can
+                // encode it to PNG.
                 Texture2D texture2D = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
                 texture2D.LoadImage(System.IO.File.ReadAllBytes(ScreenShotFilePath));
-                texture2D.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0, false);
-                texture2D.Compress(false);
                 texture2D.Apply();
                 return Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height), Vector2.one * 0.5f);
             }
@@ -427,9 +425,8 @@ namespace Solleren
                     SoundManager.instance.PlayEfect(SoundManager.EfectTypeEnum.BUTTON);
                     EventManager.instance.EventEnd();
                 });
-                string deviation = string.Empty;
-                // The score text is cut to its first 6 characters; shorter values leave deviation
-                // empty, so "{0}" is replaced with nothing.
+                string deviation = PlayerManager.instance.PlayerStatus.CurrentDeviation.ToString();
+                // The score text is cut to its first 6 characters; shorter values are used whole.
                 if (PlayerManager.instance.PlayerStatus.CurrentDeviation.ToString().Length > 6)
                 {
                     deviation = PlayerManager.instance.PlayerStatus.CurrentDeviation.ToString().Substring(0, 6);
@@ -493,7 +490,7 @@ namespace Solleren
                     EventManager.instance.EventEnd();
                 });
                 // シェアする
-                string deviation = string.Empty;
+                string deviation = PlayerManager.instance.PlayerStatus.CurrentDeviation.ToString();
                 if (PlayerManager.instance.PlayerStatus.CurrentDeviation.ToString().Length > 6)
                 {
                     deviation = PlayerManager.instance.PlayerStatus.CurrentDeviation.ToString().Substring(0, 6);
@@ -666,8 +663,8 @@ namespace Solleren
         // Score記録
         private void LeaderBoardReportScore()
         {
-            // The best score is overwritten with the current score before reporting, whether or
-            // not it is higher.
+            // The setter keeps the higher of the best and the current score, and the best is
+            // reported.
             PlayerManager.instance.PlayerStatus.MaxDeviation = PlayerManager.instance.PlayerStatus.CurrentDeviation;
             string leaderBoardId = string.Empty;
             leaderBoardId = Config.ANDROID_LEADER_BOARD_ID;

@@ -20,25 +20,46 @@ namespace Solleren.Tests
 			Assert.Equal(2, game.Output.Split("[ad] interstitial shown").Length - 1);
 		}
 
+		const string Video = "tap MovieAdItem\nwait 1\npress DialogMovieAdManager/3\nwait 2\n";
+
 		[Fact]
 		public void MovieAdItemVideoGrantsOneHundredCoinsOnline()
 		{
-			using var server = new HttpListener();
-			int port = FreePort();
-			server.Prefixes.Add("http://127.0.0.1:" + port + "/");
-			server.Start();
-			Task.Run(() => { while (server.IsListening) try { server.GetContext().Response.Close(); } catch { } });
-
-			var game = Game.Returning(("IsActMvAdItmPrf", "True")).Run(
-				"wait 7\ntap MovieAdItem\nwait 1\npress DialogMovieAdManager/3\nwait 2\npress DialogMovieAdManager/7\nwait 1\nscreen\n",
-				1, "--online", "--net", "http://127.0.0.1:" + port);
-			server.Stop();
+			var game = Online(0, "wait 7\n" + Video + "press DialogMovieAdManager/7\nwait 1\nscreen\n");
 			Assert.DoesNotContain("Exception", game.Output);
 			Assert.Contains("[ad] video shown", game.Output);
 			Assert.Contains("MessageText: 100Ｇ", game.Output);
 			Assert.Contains("FloorHeaderCoinText: 100", game.Output);
 			Assert.Equal("100", game.Pref("PlayerCoin"));
 			Assert.Equal("False", game.Pref("IsActMvAdItmPrf"));
+
+			// The launch's load fails its network check: the next try asks to wait and loads anew, and the one after plays.
+			var retry = Online(1, "wait 7\nanswer\n" + Video + "answer\nwait 6\n" + Video + "press DialogMovieAdManager/7\n");
+			Assert.Contains("[dialog] 動画ロード中です。", retry.Output);
+			Assert.Contains("[ad] video shown", retry.Output);
+			Assert.Equal("100", retry.Pref("PlayerCoin"));
+		}
+
+		/// <summary>A returning game with the movie-ad item, online through a server on this machine whose first requests fail.</summary>
+		static Game Online(int failures, string input)
+		{
+			using var server = new HttpListener();
+			int port = FreePort();
+			server.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			server.Start();
+			Task.Run(() =>
+			{
+				while (server.IsListening) try
+				{
+					var response = server.GetContext().Response;
+					if (failures-- > 0) response.StatusCode = 500;
+					response.Close();
+				}
+				catch { }
+			});
+			var game = Game.Returning(("IsActMvAdItmPrf", "True")).Run(input, 1, "--online", "--net", "http://127.0.0.1:" + port);
+			server.Stop();
+			return game;
 		}
 
 		[Fact]

@@ -23,7 +23,7 @@ press DialogCanvas(Clone)/1/1/2/0
 			string image = Path.Combine(game.Data, "screenshot3.png");
 			Assert.DoesNotContain("Exception", game.Output);
 			Assert.Contains("DialogCanvas(Clone)/1/0/0/0: Student 0", game.Output);
-			Assert.Contains("[share] Twitter message=My level is ! image=" + image + " exists=True", game.Output);
+			Assert.Contains("[share] Twitter message=My level is 30! image=" + image + " exists=True", game.Output);
 			Assert.Contains("[share] Facebook message=http://app.example/app/r image=" + image + " exists=True", game.Output);
 			Assert.EndsWith("Host error: no object named DialogCanvas(Clone)", game.Output.Trim());
 			Assert.Equal("3", game.Pref("ScreenShotCount"));
@@ -43,7 +43,7 @@ press DialogCanvas(Clone)/1/1/1/0
 press DialogCanvas(Clone)/1/1/1/0
 ");
 			Assert.DoesNotContain("Exception", game.Output);
-			Assert.Contains("[share] Twitter message=My level is ! image=" + Path.Combine(game.Data, "screenshot1.png") + " exists=True", game.Output);
+			Assert.Contains("[share] Twitter message=My level is 31.075! image=" + Path.Combine(game.Data, "screenshot1.png") + " exists=True", game.Output);
 			Assert.EndsWith("Host error: no object named DialogCanvas(Clone)", game.Output.Trim());
 			Assert.Equal("1", game.Pref("PlayerLevel"));
 		}

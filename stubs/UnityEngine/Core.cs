@@ -137,7 +137,6 @@ namespace UnityEngine
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height) { }
 		public void Apply() { }
-		public void Compress(bool highQuality) { }
 		/// <summary>Nothing is rendered: the pixels read stay blank.</summary>
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 	}
