@@ -38,11 +38,12 @@ namespace Solleren
 
         private void Awake()
         {
-            // A second instance destroys its own object but still takes over the instance
-            // reference.
+            // A second instance destroys its own object and leaves the instance reference to the
+            // first.
             if (instance != null)
             {
                 Destroy(gameObject);
+                return;
             }
             instance = this;
         }

@@ -97,8 +97,8 @@ namespace Solleren
 		private void Awake(){
 			if (instance != null)
 				Destroy (this.gameObject);
-			
-			instance = this;
+			else
+				instance = this;
 		}
 
 

@@ -222,9 +222,9 @@ namespace Solleren
             {
                 SoundManager.instance.PlayEfect(SoundManager.EfectTypeEnum.CAMERA);
 
-                // Range with integer arguments excludes the maximum, so num is 0 to 100 inclusive;
-                // a percent of 0 still fires on a roll of 0.
-                int num = UnityEngine.Random.Range(0, 101);
+                // Range with integer arguments excludes the maximum, so num is 1 to 100 inclusive;
+                // a percent of 0 never fires.
+                int num = UnityEngine.Random.Range(1, 101);
                 if (num <= Config.CAMERA_TAP_EVENT_ACTIONE_PERCENT)
                 {
                     // The button's name is used as the item tag, so it must match a key in
@@ -307,14 +307,20 @@ namespace Solleren
             BarController.DeviationLimit = PlayerManager.instance.CharacterDictionary[PlayerManager.instance.PlayerStatus.Level].DeviationLimit;
             BarController.Deviation = PlayerManager.instance.PlayerStatus.CurrentDeviation;
 
-            // Each refresh starts a new count-up coroutine, and earlier ones are not stopped, so
-            // two can write the text at once.
-            StartCoroutine(DeviationTextCoroutine());
+            // Each refresh stops the earlier count-up coroutine before starting a new one, so
+            // only one writes the text.
+            if (deviationTextCoroutine != null)
+            {
+                StopCoroutine(deviationTextCoroutine);
+            }
+            deviationTextCoroutine = DeviationTextCoroutine();
+            StartCoroutine(deviationTextCoroutine);
         }
         public void RefreshFloorHeaderPlayerCoin()
         {
             FloorHeaderCoinText.text = PlayerManager.instance.PlayerStatus.Coin.ToString();
         }
+        private IEnumerator deviationTextCoroutine;
         private IEnumerator DeviationTextCoroutine()
         {
             double preDev = PlayerManager.instance.PlayerStatus.PreviousDeviation;
@@ -327,7 +333,7 @@ namespace Solleren
             if (preDev != currentDev)
             {
                 // Only counts upward; when the current value is below the previous one the loop
-                // body never runs and the text is not updated.
+                // body never runs. Either way the text ends on the current value below.
                 for (var i = preDev; i <= currentDev; i = i + plusVal)
                 {
                     FloorHeaderDeviationIntegerText.text = (int)i + ".";
@@ -337,17 +343,12 @@ namespace Solleren
                     yield return new WaitForSeconds(waite);
                 }
             }
-            else
-            {
-                FloorHeaderDeviationIntegerText.text = (int)currentDev + ".";
-                FloorHeaderDeviationDecimalText.text = (currentDev % 1).ToString("#0.000").Substring(2);
-            }
+            FloorHeaderDeviationIntegerText.text = (int)currentDev + ".";
+            FloorHeaderDeviationDecimalText.text = (currentDev % 1).ToString("#0.000").Substring(2);
         }
 
 		/// <summary>
-		/// Fades the background alpha from 1 toward maxAlpha. The lerp factor is elapsed seconds
-		/// rather than time/interval, so the fade reaches its target after about one second
-		/// whatever the interval.
+		/// Fades the background alpha from 1 toward maxAlpha over interval seconds.
 		/// </summary>
 		public IEnumerator DisplayDark(float interval, float maxAlpha, OnComplete onCompleate = null)
         {
@@ -355,13 +356,13 @@ namespace Solleren
             float time = 0f;
             while (time <= interval)
             {
-                // Lerp clamps its factor to the range 0 to 1, so after one second the value stays
-                // at maxAlpha until interval ends.
-                fadeAlpha = Mathf.Lerp(1f, maxAlpha, time);
+                fadeAlpha = Mathf.Lerp(1f, maxAlpha, time / interval);
                 time += Time.deltaTime;
                 yield return 0;
             }
             fadeAlpha = maxAlpha;
+            // Update stops writing once IsDisplayLight is false, so the final alpha is applied here.
+            FloorSpGameObjInsSpRenderer.color = new Color(1f, 1f, 1f, fadeAlpha);
             if (onCompleate != null)
             {
                 onCompleate();
@@ -379,11 +380,12 @@ namespace Solleren
             float time = 0f;
             while (time <= interval)
             {
-                fadeAlpha = Mathf.Lerp(LfadeAlpha, 1f, time);
+                fadeAlpha = Mathf.Lerp(LfadeAlpha, 1f, time / interval);
                 time += Time.deltaTime;
                 yield return 0;
             }
             fadeAlpha = 1f;
+            FloorSpGameObjInsSpRenderer.color = new Color(1f, 1f, 1f, fadeAlpha);
             IsDisplayLight = false;
         }
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Solleren;
 using DarkTonic.MasterAudio;
 using UnityEngine.UI;
+using System.Globalization;
 
 namespace Solleren
 {
@@ -250,7 +251,7 @@ namespace Solleren
                 string name = jobData["name"].Get<string>();
                 int number = (int)jobData["number"].Get<long>();
                 string tag = jobData["tag"].Get<string>();
-                double ratio = double.Parse(jobData["ratio"].Get<string>());
+                double ratio = double.Parse(jobData["ratio"].Get<string>(), CultureInfo.InvariantCulture);
                 int price = (int)jobData["price"].Get<long>();
                 int setback = (int)jobData["setback"].Get<long>();
                 string reason = jobData["reason"].Get<string>();
@@ -295,13 +296,12 @@ namespace Solleren
                     instantiateItemClasses.Add(itemClass);
                 }
             }
-            // num picks from the owned items yet indexes ItemObjs too, so ItemObjs must be ordered
-            // like the owned list in dictionary order. With no owned items num is 0 and the list
-            // index throws.
+            // num picks from the owned items, and ItemObjs is indexed by the picked item's number.
+            // With no owned items num is 0 and the list index throws.
             int num = UnityEngine.Random.Range(0, instantiateItemClasses.Count);
 
             //生成するItemGameobjは座標を変えたいので、Clone前に実態を作る
-            GameObject setItemGameObject = ItemObjs[num];
+            GameObject setItemGameObject = ItemObjs[instantiateItemClasses[num].Number];
             Vector2 positionXY = setItemGameObject.transform.position;
             if (xy == null)
             {//未指定時はランダムな座標を出す

@@ -258,7 +258,7 @@ namespace Solleren
 
                 // Only four buttons exist (AnswerButtons has length 4), so any answers past the
                 // fourth are never shown. With fewer than four answers, the extra buttons keep the
-                // previous question's text and listeners.
+                // previous question's text and listeners, but SlideIn leaves them disabled.
                 int forX = answerClassList.Count >= 4 ? 4 : answerClassList.Count;
                 for (int i = 0; forX > i; i++)
                 {
@@ -403,10 +403,10 @@ namespace Solleren
             else
             {
                 // アニメーションループ終了時の処理.
-                for (int i = 0; i < slideInCount; i++)
+                for (int i = 0; i < slideInCount && i < answerClassList.Count; i++)
                 {
-                    // Only the first slideInCount buttons are enabled, which is every animation
-                    // played. This loop needs AnswerButtons to hold at least that many entries.
+                    // Only the buttons of this question's answers are enabled, at most one per
+                    // animation played.
                     AnswerButtons[i].interactable = true;
                 }
                 slideInCount = 0;

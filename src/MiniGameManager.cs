@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Solleren
 {
@@ -429,8 +430,8 @@ namespace Solleren
                 //交換したいリストindexを変数に格納
                 int tmp = numArray[j];
                 // indexのみ交換
-                numArray[j] = numArray[0];
-                numArray[0] = tmp;
+                numArray[j] = numArray[i];
+                numArray[i] = tmp;
             }
 
             //使う問題のＪsonの数（最大4問）
@@ -463,9 +464,9 @@ namespace Solleren
 
                     //交換したいリストのindexを変数格納
                     int tmpAnswer = answerArray[j2];
-                    //[0]のみ交換
-                    answerArray[j2] = answerArray[0];
-                    answerArray[0] = tmpAnswer;
+                    //[j]と交換
+                    answerArray[j2] = answerArray[j];
+                    answerArray[j] = tmpAnswer;
                 }
 
                 //使う回答の数（最大4つ）
@@ -484,7 +485,7 @@ namespace Solleren
                     //合格率
                     answerClass.Ratio = (int)answerJson["ratio"].Get<long>();
                     //偏差値
-                    answerClass.Deviation = Double.Parse(answerJson["deviation"].Get<string>());
+                    answerClass.Deviation = Double.Parse(answerJson["deviation"].Get<string>(), CultureInfo.InvariantCulture);
 
                     answerClassList.Add(answerClass);
                 }

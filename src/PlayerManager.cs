@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Solleren
 {
@@ -163,18 +164,18 @@ namespace Solleren
                 int number = (int)json[i]["number"].Get<long>();                                                                    //キャラ番号
                 string tag = json[i]["tag"].Get<string>();                                                                          //キャラ進化Tag
                 int level = (int)json[i]["level"].Get<long>();                                                                      //キャラレベル
-                double deviation = Double.Parse(json[i]["deviation"].Get<string>());                                                //死亡しない偏差値
+                double deviation = Double.Parse(json[i]["deviation"].Get<string>(), CultureInfo.InvariantCulture);                                                //死亡しない偏差値
                 //最後のキャラクターが生まれたら、強制的に少女の死亡しない偏差値を超えるように作っておく
-                double maxDeviation = (json.Count <= i + 1) ? Config.DEVIATION_LIMIT : Double.Parse(json[i + 1]["deviation"].Get<string>());//キャラ進化の死亡しない偏差値
+                double maxDeviation = (json.Count <= i + 1) ? Config.DEVIATION_LIMIT : Double.Parse(json[i + 1]["deviation"].Get<string>(), CultureInfo.InvariantCulture);//キャラ進化の死亡しない偏差値
                 string description = json[i]["description"].Get<string>();                                                          //キャラ紹介
                 string message = json[i]["message"].Get<string>();                                                                  //キャラメッセージ
                 
                 //侍モードだったら、目の位置を調整する
-                EyeClass eyeClass = new EyeClass(Double.Parse(json[i]["ronin"]["eye"]["x"].Get<string>()), 1 - Double.Parse(json[i]["ronin"]["eye"]["y"].Get<string>()));
+                EyeClass eyeClass = new EyeClass(Double.Parse(json[i]["ronin"]["eye"]["x"].Get<string>(), CultureInfo.InvariantCulture), 1 - Double.Parse(json[i]["ronin"]["eye"]["y"].Get<string>(), CultureInfo.InvariantCulture));
                 //ronin　侍モード
-                RoninUIClass roninClass = new RoninUIClass(Double.Parse(json[i]["ronin"]["scale"].Get<string>()),
-                        Double.Parse(json[i]["ronin"]["topmargin"].Get<string>()),
-                        Double.Parse(json[i]["ronin"]["rightmargin"].Get<string>()),
+                RoninUIClass roninClass = new RoninUIClass(Double.Parse(json[i]["ronin"]["scale"].Get<string>(), CultureInfo.InvariantCulture),
+                        Double.Parse(json[i]["ronin"]["topmargin"].Get<string>(), CultureInfo.InvariantCulture),
+                        Double.Parse(json[i]["ronin"]["rightmargin"].Get<string>(), CultureInfo.InvariantCulture),
                         eyeClass,
                         bool.Parse(json[i]["ronin"]["isAnger"].Get<string>()));
                 var chara = new CharacterClass(name, number, tag, level, deviation, maxDeviation, description, message, roninClass);
@@ -216,6 +217,7 @@ namespace Solleren
             {
                 Debug.Log(e.Message);
                 PlayerInstance = null;
+                return;
             }
 
             PlayerInstance.name = "Player";

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 namespace Solleren
 {
@@ -81,8 +82,8 @@ namespace Solleren
 					// The old value moves to PreviousDeviation before the new one overwrites it.
 					PreviousDeviation = currentDeviation;
 					// PlayerPrefs has no double type, so the value is stored as text and parsed
-					// back in the constructor.
-					PlayerPrefs.SetString("PlayerDeviation", value.ToString());
+					// back in the constructor, both in the invariant culture.
+					PlayerPrefs.SetString("PlayerDeviation", value.ToString(CultureInfo.InvariantCulture));
 					currentDeviation = value;
 				}
 			}
@@ -107,7 +108,7 @@ namespace Solleren
 				// already held.
 				if(-1 < value && maxDeviation < value)
 				{
-					PlayerPrefs.SetString("PlayerMaxDeviation", value.ToString());
+					PlayerPrefs.SetString("PlayerMaxDeviation", value.ToString(CultureInfo.InvariantCulture));
 					maxDeviation = value;
 				}
 			}
@@ -122,11 +123,11 @@ namespace Solleren
 			DeadCount = PlayerPrefs.GetInt("PlayerDeadCount", 0);
 			Coin = PlayerPrefs.GetInt("PlayerCoin", 0);
 			DeviationBonus = PlayerPrefs.GetInt("PlayerDeviationBonus", 0);
-			CurrentDeviation = double.Parse(PlayerPrefs.GetString("PlayerDeviation", PlayerManager.instance.CharacterDictionary[Level].Deviation.ToString()));
+			CurrentDeviation = double.Parse(PlayerPrefs.GetString("PlayerDeviation", PlayerManager.instance.CharacterDictionary[Level].Deviation.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 			// This replaces the value pushed by the CurrentDeviation setter, so a fresh load
 			// starts with no change between previous and current.
 			PreviousDeviation = CurrentDeviation;
-			MaxDeviation = double.Parse(PlayerPrefs.GetString("PlayerMaxDeviation", CurrentDeviation.ToString()));
+			MaxDeviation = double.Parse(PlayerPrefs.GetString("PlayerMaxDeviation", CurrentDeviation.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 		}
 	}
 }

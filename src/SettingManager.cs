@@ -32,11 +32,12 @@ namespace Solleren
         // Use this for initialization
         void Awake()
         {
-            // A second SettingManager destroys its own GameObject, but the line after it still
-            // takes over the static instance.
+            // A second SettingManager destroys its own GameObject and leaves the static instance
+            // to the first.
             if (instance != null)
             {
                 Destroy(gameObject);
+                return;
             }
             instance = this;
         }

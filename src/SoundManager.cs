@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using System.Globalization;
 
 namespace Solleren
 {
@@ -73,8 +74,8 @@ namespace Solleren
             musicSource.volume = MUSIC_VOLUME;
             // Effect pitch and volume come from the Sound JSON; PlayEfect later overrides the
             // volume on every call.
-            efecteSource.pitch = float.Parse(SoundJson["effect"]["pitch"].Get<string>());
-            efecteSource.volume = float.Parse(SoundJson["effect"]["volume"].Get<string>());
+            efecteSource.pitch = float.Parse(SoundJson["effect"]["pitch"].Get<string>(), CultureInfo.InvariantCulture);
+            efecteSource.volume = float.Parse(SoundJson["effect"]["volume"].Get<string>(), CultureInfo.InvariantCulture);
         }
 
         // Use this for initialization
@@ -140,8 +141,8 @@ namespace Solleren
                 musicSource.clip = clip;
                 // The music JSON array is indexed by MusicTypeEnum, so its entries must follow the
                 // enum's order.
-                musicSource.pitch = float.Parse(SoundJson["music"][(int)type]["pitch"].Get<string>());
-                musicSource.volume = float.Parse(SoundJson["music"][(int)type]["volume"].Get<string>());
+                musicSource.pitch = float.Parse(SoundJson["music"][(int)type]["pitch"].Get<string>(), CultureInfo.InvariantCulture);
+                musicSource.volume = float.Parse(SoundJson["music"][(int)type]["volume"].Get<string>(), CultureInfo.InvariantCulture);
 
                 if (!IsMute)
                 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System.Globalization;
 
 namespace Solleren
 {
@@ -146,9 +147,9 @@ namespace Solleren
                 if (tag.Contains("item"))
                 {
                     string name = jn["name"].Get<string>();
-                    // The ratio arrives as a string and is parsed with the current culture, so a
-                    // decimal separator different from the device locale's can throw or misread.
-                    double ratio = double.Parse(jn["ratio"].Get<string>());
+                    // The ratio arrives as a string with a "." decimal and is parsed in the invariant
+                    // culture, whatever the device locale.
+                    double ratio = double.Parse(jn["ratio"].Get<string>(), CultureInfo.InvariantCulture);
                     int price = (int)jn["price"].Get<long>();
                     string upDeviation = "レベル+" + ratio.ToString() + "up";
                     string preName = jnP["name"].Get<string>();
@@ -294,7 +295,7 @@ namespace Solleren
                                     // 購入済みUI変更
                                     //--------------------------------------------------
 
-                                    ChangeBoughtUI(node, thumbnail, preTag);
+                                    ChangeBoughtUI(node, thumbnail, tag);
 
                                     //--------------------------------------------------
                                     // Gold消費

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// ストアマネージャークラス
@@ -59,10 +60,10 @@ namespace Solleren
 
 		// Use this for initialization
 		void Awake () {
-			// A second copy destroys its own GameObject, but the next line still points instance
-			// at the newest component.
+			// A second copy destroys its own GameObject and leaves instance pointing at the first.
 			if (instance != null) {
 				Destroy(this.gameObject);
+				return;
 			}
 			instance = this;
 		}
@@ -200,9 +201,9 @@ namespace Solleren
 				string name = universitieObj["name"].Get<string>();
 				int number = (int)universitieObj["number"].Get<System.Int64>();
 				string tag = universitieObj["tag"].Get<string>();
-				// upDeviation is stored as a string in the JSON and parsed with the current
+				// upDeviation is stored as a string in the JSON and parsed in the invariant
 				// culture. A malformed value throws here and stops the load.
-				double upDeviation = double.Parse(universitieObj["upDeviation"].Get<string>());
+				double upDeviation = double.Parse(universitieObj["upDeviation"].Get<string>(), CultureInfo.InvariantCulture);
 				int price = (int)universitieObj["price"].Get<System.Int64>();
 				string successMessage = universitieObj["successMessage"].Get<string>();
 				string failureMessaeg = universitieObj["failureMessage"].Get<string>();

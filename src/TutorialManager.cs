@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System.Globalization;
 
 /// <summary>
 /// チュートリアルマネージャークラス
@@ -127,10 +128,11 @@ namespace Solleren
 
 		// Use this for initialization
 		void Awake () {
-			// As in StoreManager, a duplicate destroys its own GameObject but still becomes
+			// As in StoreManager, a duplicate destroys its own GameObject and does not become
 			// instance.
 			if (instance != null) {
 				Destroy(this.gameObject);
+				return;
 			}
 			instance = this;
 			// Read in Awake so other managers can check IsTutorialEnded in their own Start.
@@ -245,6 +247,7 @@ namespace Solleren
 				if(value.GetType() == typeof(bool)) {
 					PlayerPrefs.SetString("IsItemInstantiateEnded", value.ToString());
 					isItemInstantiateEnded = value;
+					PlayerPrefs.Save();
 				}
 			}
 		}
@@ -334,14 +337,14 @@ namespace Solleren
 				if (TutorialJson["itemHowToGet"].Count > TapCount)
 				{
 					JsonNode json = TutorialJson["itemHowToGet"][TapCount];
-					float x = Screen.width * float.Parse(json["x"].Get<string>());
-					float y = Screen.height * float.Parse(json["y"].Get<string>());
+					float x = Screen.width * float.Parse(json["x"].Get<string>(), CultureInfo.InvariantCulture);
+					float y = Screen.height * float.Parse(json["y"].Get<string>(), CultureInfo.InvariantCulture);
 					TouchTriangle.position = new Vector3(x, y, 0);
 					// An entry whose "tap" is false disables the button and spawns an item at that
 					// point. The player must act on the item instead of tapping the balloon.
 					if(!bool.Parse(json["tap"].Get<string>())) {
 						TouchButton.interactable = false;
-						float[] point = {float.Parse(json["x"].Get<string>()), float.Parse(json["y"].Get<string>())};
+						float[] point = {float.Parse(json["x"].Get<string>(), CultureInfo.InvariantCulture), float.Parse(json["y"].Get<string>(), CultureInfo.InvariantCulture)};
 						ItemManager.instance.InstantiateItem(point);
 					} else {
 						TouchButton.interactable = true;
@@ -375,8 +378,8 @@ namespace Solleren
 				if (TutorialJson["exam"].Count > TapCount)
 				{
 					JsonNode json = TutorialJson["exam"][TapCount];
-					float x = Screen.width * float.Parse(json["x"].Get<string>());
-					float y = Screen.height * float.Parse(json["y"].Get<string>());
+					float x = Screen.width * float.Parse(json["x"].Get<string>(), CultureInfo.InvariantCulture);
+					float y = Screen.height * float.Parse(json["y"].Get<string>(), CultureInfo.InvariantCulture);
 					TouchTriangle.position = new Vector3(x, y, 0);
 					TouchTriangle.gameObject.SetActive(true);
 					TouchButton.interactable = bool.Parse(json["tap"].Get<string>());
@@ -393,8 +396,8 @@ namespace Solleren
 				if (TutorialJson["store"].Count > TapCount)
 				{
 					JsonNode json = TutorialJson["store"][TapCount];
-					float x = Screen.width * float.Parse(json["x"].Get<string>());
-					float y = Screen.height * float.Parse(json["y"].Get<string>());
+					float x = Screen.width * float.Parse(json["x"].Get<string>(), CultureInfo.InvariantCulture);
+					float y = Screen.height * float.Parse(json["y"].Get<string>(), CultureInfo.InvariantCulture);
 					TouchTriangle.position = new Vector3(x, y, 0);
 					TouchButton.interactable = bool.Parse(json["tap"].Get<string>());
 					BalloonText.text = json["message"].Get<string>();

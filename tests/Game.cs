@@ -14,6 +14,9 @@ namespace Solleren.Tests
 	{
 		public string Data { get; } = Path.Combine(Path.GetTempPath(), "solleren-test-" + Guid.NewGuid().ToString("N"));
 		public string Output { get; private set; } = "";
+		/// <summary>The locale the game runs in (LC_ALL), e.g. French, where "," is the decimal separator.</summary>
+		public string Locale { get; set; }
+		public const string French = "fr_FR.UTF-8";
 
 		/// <summary>A saved state to begin from: PlayerPrefs lines of key, type and value.</summary>
 		public Game Saved(params (string key, object value)[] prefs)
@@ -46,6 +49,7 @@ namespace Solleren.Tests
 				UseShellExecute = false,
 				WorkingDirectory = AppContext.BaseDirectory,
 			};
+			if (Locale != null) info.Environment["LC_ALL"] = Locale;
 			foreach (var a in new[] { Path.Combine(AppContext.BaseDirectory, "example.dll"), "--data", Data, "--seed", seed.ToString() }.Concat(options))
 				info.ArgumentList.Add(a);
 			using var p = Process.Start(info);

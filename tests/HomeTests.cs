@@ -31,12 +31,22 @@ namespace Solleren.Tests
 		[Fact]
 		public void TappingAnItemWalksThePlayerThereAndRaisesTheDeviationWithTheBonus()
 		{
-			var game = Game.Returning(("CurrentItemCount", 2), ("PlayerDeviationBonus", 20)).Run("wait 2\ntap item1\nwait 0.7\nscreen\n");
+			const string input = "wait 2\ntap item1\nwait 0.7\nscreen\nwait 2\nscreen\n";
+			var game = Game.Returning(("CurrentItemCount", 2), ("PlayerDeviationBonus", 20)).Run(input);
 			Assert.Contains("[sound] efectes8", game.Output);
 			Assert.Contains("BalloonTransform(Clone)/0: +0.150", game.Output);
 			Assert.DoesNotContain("FloorHeaderDeviationDecimalText: 000", game.Output);
+			Assert.Contains("FloorHeaderDeviationDecimalText: 150", game.LastScreen); // the count-up ends on the value itself
 			Assert.Equal("30.15", game.Pref("PlayerDeviation"));
 			Assert.Equal("1", game.Pref("CurrentItemCount"));
+
+			// Where "," is the decimal separator, the data's "." decimals read the same, and the deviation is saved with a ".".
+			var french = Game.Returning(("CurrentItemCount", 2), ("PlayerDeviationBonus", 20));
+			french.Locale = Game.French;
+			french.Run(input);
+			Assert.DoesNotContain("Exception", french.Output);
+			Assert.Contains("FloorHeaderDeviationDecimalText: 150", french.LastScreen);
+			Assert.Equal("30.15", french.Pref("PlayerDeviation"));
 		}
 
 		static string TapPlayer(int times) { return "wait 2\n" + string.Concat(Enumerable.Repeat("tap Player\n", times)) + "screen\n"; }

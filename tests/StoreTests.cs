@@ -45,15 +45,19 @@ namespace Solleren.Tests
 			Assert.DoesNotContain("Exception", game.Output);
 		}
 
+		// In French, where "," is the decimal separator: the items' "." ratios read the same.
 		[Fact]
 		public void AMissingPredecessorTooFewCoinsAndNoKeepEverything()
 		{
-			var game = Game.Returning(("PlayerCoin", 150)).Run(Open + "click StoreTopCanvas(Clone) ClickEventUniversity\n"
-				+ Node2 + "answer yes\n" + Node1 + "answer yes\n" + Back + "click StoreTopCanvas(Clone) ClickEventItem\n" + Node1 + "answer no\n");
+			var game = Game.Returning(("PlayerCoin", 150));
+			game.Locale = Game.French;
+			game.Run(Open + "click StoreTopCanvas(Clone) ClickEventUniversity\n"
+				+ Node2 + "answer yes\n" + Node1 + "answer yes\n" + Back + "click StoreTopCanvas(Clone) ClickEventItem\n" + Node1 + "answer no\nscreen\n");
 			Assert.Contains("[dialog] 条件不足 | 条件：「Kyoto Univ」を", game.Output);
 			Assert.Contains("[dialog] Ｇ不足 |", game.Output);
 			Assert.Contains("[dialog] Notebook | 100Ｇで解放しますか？", game.Output);
 			Assert.DoesNotContain("開放 |", game.Output);
+			Assert.Contains("レベル+0,25up", game.Output);
 			Assert.Null(game.Pref("TokyoHave"));
 			Assert.Null(game.Pref("KyotoHave"));
 			Assert.Null(game.Pref("item2Have"));

@@ -9,10 +9,11 @@ namespace Solleren.Tests
 		const string Touch = "press TutorialCanvas(Clone)/2/0\nwait 1\n";
 		static readonly string Question = Repeat("click MiniGameGOs2(Clone) SlideIn\n", 5) + "press MiniGameGOs2(Clone)/4\nwait 1\n";
 
+		// In French, where "," is the decimal separator: the data's "." decimals (pointer places, exam scores) read the same.
 		[Fact]
 		public void TheTutorialRunsFromTheFirstLaunchToTheStore()
 		{
-			var game = new Game().Run(
+			var game = new Game { Locale = Game.French }.Run(
 				// prologue; the offline dialog is closed once the tutorial canvas has the screen
 				"wait 2\n" + Game.Talk(5) + "wait 2\nanswer yes\n" + Touch + Touch +
 				// the pointed item, then the nine spawned items up to the level-up and its talk
