@@ -74,7 +74,7 @@ namespace Solleren
         void Start()
         {
             //オフラインTimeを記述
-            long spanSec = (GameManager.instance.OnAwakeTime - GameManager.instance.OnQuitTime) / (1000 * 10000);
+            long spanSec = (GameManager.instance.OnAwakeTime - GameManager.instance.OnQuitTime) / System.TimeSpan.TicksPerSecond;
             InstantiateItemByTimeSpan(spanSec); //放置時間分のアイテムを生成する
             // Guards against starting the spawn loop twice.
             if (createItemCoroutine == null)
@@ -147,7 +147,7 @@ namespace Solleren
                 {//スリープから呼ばれた時    
                     // Uses the stored pause time and the resume time, both in ticks, converted to
                     // seconds.
-                    long spanSec = (GameManager.instance.OnPauseAwakeTime - GameManager.instance.OnPauseTime) / (1000 * 10000);
+                    long spanSec = (GameManager.instance.OnPauseAwakeTime - GameManager.instance.OnPauseTime) / System.TimeSpan.TicksPerSecond;
                     InstantiateItemByTimeSpan(spanSec); //放置時間分のアイテムを生成する
                 }
             }

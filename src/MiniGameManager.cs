@@ -73,9 +73,9 @@ namespace Solleren
         void Start()
         {
            
-            // OnAwakeTime and OnQuitTime are divided by 10,000,000, which turns .NET ticks (100 ns
-            // each) into whole seconds; e.g. 36,000,000,000 ticks gives 3600 s.
-            long spanTime = (GameManager.instance.OnAwakeTime - GameManager.instance.OnQuitTime) / 1000 / 1000 / 10;
+            // OnAwakeTime and OnQuitTime are divided by TicksPerSecond, which turns .NET ticks (100
+            // ns each) into whole seconds; e.g. 36,000,000,000 ticks gives 3600 s.
+            long spanTime = (GameManager.instance.OnAwakeTime - GameManager.instance.OnQuitTime) / TimeSpan.TicksPerSecond;
             SetExamExcuteCureByTimeSpan(spanTime);
             
 
@@ -112,7 +112,7 @@ namespace Solleren
                 {
                     // The same tick-to-second conversion as at startup, here applied to the pause
                     // span so attempts recovered in the background are credited on resume.
-                    long pauseSpanTime = (GameManager.instance.OnPauseAwakeTime - GameManager.instance.OnPauseTime) / 1000 / 1000 / 10;
+                    long pauseSpanTime = (GameManager.instance.OnPauseAwakeTime - GameManager.instance.OnPauseTime) / TimeSpan.TicksPerSecond;
                     SetExamExcuteCureByTimeSpan(pauseSpanTime);
 
 

@@ -406,9 +406,9 @@ namespace Solleren
 		/// <value><c>true</c> if this instance is enable; otherwise, <c>false</c>.</value>
 		public bool IsEnableMovieAdFever {
 			get {
-				// Ticks / 10,000,000 gives seconds, and 28,800 s is 8 hours. An unset preference
-				// reads as 0, so the ad is available the first time.
-				return ((DateTime.Now.Ticks - MovieAdFeverShowLastTime) / 10000000 > 28800);
+				// MOVIE_AD_FEVER_SHOW_SPAN is 28,800 s, 8 hours. An unset preference reads as 0, so
+				// the ad is available the first time.
+				return ((DateTime.Now.Ticks - MovieAdFeverShowLastTime) / TimeSpan.TicksPerSecond > Config.MOVIE_AD_FEVER_SHOW_SPAN);
 			}
 		}
 		
@@ -433,7 +433,7 @@ namespace Solleren
 		/// <value><c>true</c> if this instance is enable; otherwise, <c>false</c>.</value>
 		public bool IsEnableMovieAdExam {
 			get {
-				return ((DateTime.Now.Ticks - MovieAdExamShowLastTime) / 10000000 > 28800);
+				return ((DateTime.Now.Ticks - MovieAdExamShowLastTime) / TimeSpan.TicksPerSecond > Config.MOVIE_AD_EXAM_SHOW_SPAN);
 			}
 		}
 		
@@ -458,7 +458,7 @@ namespace Solleren
 			get {
 				// Blocked while the item bonus is active and for 8 hours after it was switched on.
 				// The start time is recorded when IsActiveMovieAdItem is set to true.
-				return !IsActiveMovieAdItem && ((DateTime.Now.Ticks - MovieAdItemShowLastTime) / 10000000 > 28800);
+				return !IsActiveMovieAdItem && ((DateTime.Now.Ticks - MovieAdItemShowLastTime) / TimeSpan.TicksPerSecond > Config.MOVIE_AD_ITEM_SHOW_SPAN);
 			}
 		}
 

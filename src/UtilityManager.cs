@@ -248,9 +248,9 @@ namespace Solleren
                 {
                     // Cleared first so a second resume cannot grant the reward twice.
                     IsReviewPause = false;
-                    // Ticks are 100 ns, so dividing by 10,000,000 gives seconds; e.g. 450,000,000
+                    // Ticks are 100 ns, so dividing by TicksPerSecond gives seconds; e.g. 450,000,000
                     // ticks away is 45 seconds, checked against Config.REVIEW_TIME.
-                    int pauseSpanTime = (int)((GameManager.instance.OnPauseAwakeTime - GameManager.instance.OnPauseTime) / 10000000);
+                    int pauseSpanTime = (int)((GameManager.instance.OnPauseAwakeTime - GameManager.instance.OnPauseTime) / TimeSpan.TicksPerSecond);
                     if (pauseSpanTime > Config.REVIEW_TIME)
                     {
                         // Success!
@@ -304,7 +304,7 @@ namespace Solleren
                 // When no time is stored the default is now, which makes the elapsed time 0 and
                 // keeps the reward marked as used.
                 long sharedTimeTicks = long.Parse(PlayerPrefs.GetString(sharedTimeForPPrefs, DateTime.Now.Ticks.ToString()));
-                int sharedTimeSpan = (int)((DateTime.Now.Ticks - sharedTimeTicks) / 10000000);
+                int sharedTimeSpan = (int)((DateTime.Now.Ticks - sharedTimeTicks) / TimeSpan.TicksPerSecond);
                 // Once the elapsed seconds pass the type's reset time, the flag is cleared so the
                 // share reward can be earned again.
                 if(sharedTimeSpan > resetTime) {
@@ -353,7 +353,7 @@ namespace Solleren
             if (isIncEnded && !isEnded) {
                 // シェア済みかつ、再度シェアを促した際の判定。
                 long sharedTimeTicks = long.Parse(PlayerPrefs.GetString(sharedTimeForPPrefs, DateTime.Now.Ticks.ToString()));
-                int sharedTimeSpan = (int)((DateTime.Now.Ticks - sharedTimeTicks) / 10000000);
+                int sharedTimeSpan = (int)((DateTime.Now.Ticks - sharedTimeTicks) / TimeSpan.TicksPerSecond);
                 if (sharedTimeSpan > resetTime) {
                     PlayerPrefs.SetString(particularPPrefsSharedString, false.ToString());
                 }
