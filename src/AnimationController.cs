@@ -68,11 +68,11 @@ namespace Solleren
         }
 
         /// <summary>
-        /// When the fever event value is 2 and no event is running, the icon and banner ads are
+        /// When fever mode is on and no event is running, the icon and banner ads are
         /// brought back before the object is removed.
         /// </summary>
         public void DestroyGameObject(){
-            if (FeverManager.instance.EventTypeVal == 2
+            if (FeverManager.instance.EventTypeVal == (int)FeverManager.EventTypeEnum.FEVER_MODE
                 && !EventManager.instance.IsEvent)
             {
                 ThirdPartyManager.instance.ShowIconAd();

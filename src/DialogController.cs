@@ -6,7 +6,7 @@ using System.IO;
 namespace Solleren
 {
     /// <summary>
-    /// When created during event value 4, this fills the share dialog image with a screenshot.
+    /// When created during the screenshot event, this fills the share dialog image with a screenshot.
     /// </summary>
     public class DialogController : MonoBehaviour
     {
@@ -14,7 +14,7 @@ namespace Solleren
 
         void Awake()
         {
-            if (EventManager.instance.EventTypeVal == 4)
+            if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.SCREEN_SHOT)
             {
                 StartCoroutine(TakePicture());
             }

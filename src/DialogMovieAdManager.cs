@@ -5,8 +5,8 @@ using System.Collections;
 namespace Solleren
 {
 	/// <summary>
-	/// Rewarded-video prompt: event types 19 to 21 show a choice dialog, types 22 to 24 show a
-	/// reward confirmation; other types leave everything hidden.
+	/// Rewarded-video prompt: the DIALOG_SELECT event types show a choice dialog, the
+	/// DIALOG_CONFIRM types show a reward confirmation; other types leave everything hidden.
 	/// </summary>
 	public class DialogMovieAdManager : MonoBehaviour
 	{
@@ -66,11 +66,11 @@ namespace Solleren
 			DialogSelectTrans.gameObject.SetActive(false);
 			DialogConfirmTrans.gameObject.SetActive(false);
 
-			if (EventManager.instance.EventTypeVal == 19 || EventManager.instance.EventTypeVal == 20 || EventManager.instance.EventTypeVal == 21)
+			if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.DIALOG_SELECT_MOVIE_AD_TOP || EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.DIALOG_SELECT_MOVIE_AD_FEVER || EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.DIALOG_SELECT_MOVIE_AD_EXAM)
 			{
 				InitStartSelectDilaog();
 			}
-			else if (EventManager.instance.EventTypeVal == 22 || EventManager.instance.EventTypeVal == 23 || EventManager.instance.EventTypeVal == 24)
+			else if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.DIALOG_CONFIRM_MOVIE_AD_TOP || EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.DIALOG_CONFIRM_MOVIE_AD_FEVER || EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.DIALOG_CONFIRM_MOVIE_AD_EXAM)
 			{
 				InitStartConfirmDialog();
 			}
@@ -91,7 +91,7 @@ namespace Solleren
 			// names below must match these strings exactly.
 			hash1.Add("oncompletetarget", gameObject);
 
-			if (EventManager.instance.EventTypeVal == 19)
+			if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.DIALOG_SELECT_MOVIE_AD_TOP)
 			{
 				OkButton.onClick.AddListener(() =>
 				{
@@ -102,7 +102,7 @@ namespace Solleren
 					NoButton.onClick.RemoveAllListeners();
 				});
 			}
-			else if (EventManager.instance.EventTypeVal == 20)
+			else if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.DIALOG_SELECT_MOVIE_AD_FEVER)
 			{
 				OkButton.onClick.AddListener(() =>
 				{
@@ -113,7 +113,7 @@ namespace Solleren
 					NoButton.onClick.RemoveAllListeners();
 				});
 			}
-			else if (EventManager.instance.EventTypeVal == 21)
+			else if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.DIALOG_SELECT_MOVIE_AD_EXAM)
 			{
 
 				OkButton.onClick.AddListener(() =>
@@ -228,15 +228,15 @@ namespace Solleren
 			//-----------------------------------------------
 			// DialogMessageText
 			//-----------------------------------------------
-			if (EventManager.instance.EventTypeVal == 22)
+			if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.DIALOG_CONFIRM_MOVIE_AD_TOP)
 			{
 				MessageText.text = "100Ｇ\nGet!!";
 			}
-			else if (EventManager.instance.EventTypeVal == 23)
+			else if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.DIALOG_CONFIRM_MOVIE_AD_FEVER)
 			{
 				MessageText.text = "Feverが回復\nしました!!";
 			}
-			else if (EventManager.instance.EventTypeVal == 24)
+			else if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.DIALOG_CONFIRM_MOVIE_AD_EXAM)
 			{
 				MessageText.text = "試合ポイント\nが回復しまし\nた!!";
 			}
@@ -265,7 +265,7 @@ namespace Solleren
 				ConfirmButton.onClick.RemoveAllListeners();
 
 				// Only the coin reward refreshes the floor headers and plays the coin sound.
-				if (EventManager.instance.EventTypeVal == 22)
+				if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.DIALOG_CONFIRM_MOVIE_AD_TOP)
 				{
 					FloorManager.instance.RefreshFloorHeaderAll();
 					SoundManager.instance.PlayEfect(SoundManager.EfectTypeEnum.COIN);

@@ -322,17 +322,17 @@ namespace Solleren
             //-----------------------------------------------
             // Message取得処理
             //-----------------------------------------------
-            if (EventTypeVal == 0)
+            if (EventTypeVal == (int)EventTypeEnum.EXAM)
             {
-                // Tab values map to the active class: 0 university, 1 character, 2 item; if that
+                // Tabs map to the active class: exam university, character, setback item; if that
                 // class is null or yields no message, nothing is shared and a notice is shown.
                 shareMessage = UtilityManager.instance.GetShareMessage(ActiveUniversityClass, true);
             }
-            else if (EventTypeVal == 2)
+            else if (EventTypeVal == (int)EventTypeEnum.SETBACK)
             {
                 shareMessage = UtilityManager.instance.GetShareMessage(ActiveItemClass, true);
             }
-            else if (EventTypeVal == 1)
+            else if (EventTypeVal == (int)EventTypeEnum.CHARACTER)
             {
                 shareMessage = UtilityManager.instance.GetShareMessage(ActiveCharacterClass, true);
             }

@@ -61,17 +61,17 @@ namespace Solleren
             scale = 1f;
 
             // チュートリアルの遷移を決める
-            if(TutorialManager.instance.EventTypeVal == 6){
+            if(TutorialManager.instance.EventTypeVal == (int)TutorialManager.EventTypeEnum.MINI_GAME){
                 TutorialManager.instance.EventStart(TutorialManager.EventTypeEnum.STORE);
                 // チュートリアルの導入ファーストイベント
                 EventManager.instance.EventEnd();
             }
-            else if (EventManager.instance.EventTypeVal == 17
-                || EventManager.instance.EventTypeVal == 16)
+            else if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.SETBACK_MINI_GAME_PROLOGUE
+                || EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.SETBACK_ITEM_PROLOGUE)
             {
                 EventManager.instance.EventEnd();
             }
-            else if(EventManager.instance.EventTypeVal == 0)
+            else if(EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.TUTORIAL)
             {
                 TutorialManager.instance.EventStart(TutorialManager.EventTypeEnum.ITEM_HOW_TO_GET);
             }
@@ -97,7 +97,7 @@ namespace Solleren
             SoundManager.instance.musicSource.mute = false;
 
             // Bannerを表示する
-            if (EventManager.instance.EventTypeVal != 0)
+            if (EventManager.instance.EventTypeVal != (int)EventManager.EventTypeEnum.TUTORIAL)
             {
                 ThirdPartyManager.instance.SwitchBannerAd(EventManager.instance.EventTypeVal);
                 ThirdPartyManager.instance.ShowIconAd();

@@ -80,7 +80,7 @@ namespace Solleren
         void Update()
         {
             // During an event the floor shows only for the album event; during the tutorial it
-            // shows for any tutorial event except none (0), ranking and album. Outside events it
+            // shows for any tutorial event except the prologue, ranking and album. Outside events it
             // is always shown.
             if (EventManager.instance.IsEvent)
             {
@@ -103,7 +103,7 @@ namespace Solleren
                 }
                 else
                 {//チュートリアル中
-                    if (TutorialManager.instance.EventTypeVal != 0
+                    if (TutorialManager.instance.EventTypeVal != (int)TutorialManager.EventTypeEnum.PROLOGUE
                         && TutorialManager.instance.EventTypeVal != (int)FloorManager.EventTypeEnum.RANKING
                         && TutorialManager.instance.EventTypeVal != (int)FloorManager.EventTypeEnum.ALBUM)
                     {

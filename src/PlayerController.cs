@@ -83,16 +83,16 @@ namespace Solleren
         }
         else
         {
-          // Event types 8 and 10 drive the scripted walk off and back on screen; all other events
-          // freeze normal movement.
-          if (EventManager.instance.EventTypeVal == 8 || EventManager.instance.EventTypeVal == 10)
+          // LEVEL_UP and LEVEL_UP_FADE_IN drive the scripted walk off and back on screen; all other
+          // events freeze normal movement.
+          if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.LEVEL_UP || EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.LEVEL_UP_FADE_IN)
           {// レベルアップシーン用処理):
             WalkMoveFadePlayer();
           }
           else if (!TutorialManager.instance.IsTutorialEnded)
           {
-            // During tutorial step 1 the player may tap an item but does not wander.
-            if (TutorialManager.instance.EventTypeVal == 1)// チュートリアルのタップシーン)
+            // During the ITEM_HOW_TO_GET step the player may tap an item but does not wander.
+            if (TutorialManager.instance.EventTypeVal == (int)TutorialManager.EventTypeEnum.ITEM_HOW_TO_GET)// チュートリアルのタップシーン)
             {// チュートリアルのタップシーン):
               if (IsPlayerMoving == true)
               {
@@ -220,9 +220,9 @@ namespace Solleren
     /// </summary>
     public void StartEyeAnimation()
     {
-      // Fever type 2 shows the fire eyes; any other value hides them, so every animation call
+      // FEVER_MODE shows the fire eyes; any other value hides them, so every animation call
       // keeps the eyes in sync with fever state.
-      if (FeverManager.instance.EventTypeVal == 2)
+      if (FeverManager.instance.EventTypeVal == (int)FeverManager.EventTypeEnum.FEVER_MODE)
       { // フィーバータイム中は目にアニメーション再生):
         if (FireSprite.enabled == false)
         {
@@ -369,7 +369,7 @@ namespace Solleren
 
         if (!TutorialManager.instance.IsTutorialEnded)
         {// チュートリアル中の場合は):
-          if (TutorialManager.instance.EventTypeVal == 1)
+          if (TutorialManager.instance.EventTypeVal == (int)TutorialManager.EventTypeEnum.ITEM_HOW_TO_GET)
           {
             TutorialManager.instance.ClickEventTap(false);
           }
@@ -407,10 +407,10 @@ namespace Solleren
 
       Vector2 vector2 = new Vector2(1, 0).normalized;
       Vector2 LimitMin = Camera.main.ViewportToWorldPoint(new Vector2(0, Config.DISPLAY_LIMIT_MIN_Y));
-      // Type 8 walks right from the current spot to PLAYER_FADE_OUT_X; type 10 walks left and
-      // stops at mid-screen.
+      // LEVEL_UP walks right from the current spot to PLAYER_FADE_OUT_X; LEVEL_UP_FADE_IN walks
+      // left and stops at mid-screen.
       Vector2 LimitMax = Camera.main.ViewportToWorldPoint(new Vector2(Config.PLAYER_FADE_OUT_X, Config.DISPLAY_LIMIT_MAX_Y));
-      if (EventManager.instance.EventTypeVal == 10)
+      if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.LEVEL_UP_FADE_IN)
       { // レベルアップシーンの動作):
         vector2 = new Vector2(-1, 0).normalized;
         LimitMin = Camera.main.ViewportToWorldPoint(new Vector2(0.5f, Config.DISPLAY_LIMIT_MIN_Y));
@@ -427,7 +427,7 @@ namespace Solleren
       VectorMatchAnimetion(direction);
       transform.position = direction;
 
-      if (EventManager.instance.EventTypeVal == 8)
+      if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.LEVEL_UP)
       { //プレイヤーが指定位置まで移動して消えたら）:
         // The clamp makes x equal the limit exactly once reached, which is when the next event
         // starts.
@@ -436,7 +436,7 @@ namespace Solleren
           EventManager.instance.EventStart(EventManager.EventTypeEnum.LEVEL_UP_TALK);
         }
       }
-      else if (EventManager.instance.EventTypeVal == 10)
+      else if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.LEVEL_UP_FADE_IN)
       { // プレイヤーが指定位置まで移動して表示されたら):
         if (direction.x == LimitMin.x)
         {

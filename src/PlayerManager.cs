@@ -118,13 +118,13 @@ namespace Solleren
                 {
                     if (PlayerInstance.GetComponent<Renderer>().enabled)
                     {
-                        // The player is hidden only in events 1, 2, 13 and 14 and shown again only
-                        // in 10 and 8; other event values leave the visibility as it is.
+                        // The player is hidden only in the mini game, store and setback item events
+                        // and shown again only in the level-up walks; other events leave it as it is.
                         if (
-                            EventManager.instance.EventTypeVal == 1 ||
-                            EventManager.instance.EventTypeVal == 2 ||
-                            EventManager.instance.EventTypeVal == 14 ||
-                            EventManager.instance.EventTypeVal == 13
+                            EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.MINI_GAME ||
+                            EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.PREPARE_STORE ||
+                            EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.SETBACK_ITEM_RESULT ||
+                            EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.SETBACK_ITEM_TALK
                             )
                         {
                             PlayerInstance.GetComponent<Renderer>().enabled = false;
@@ -133,8 +133,8 @@ namespace Solleren
                     }
                     else
                     {
-                        if (EventManager.instance.EventTypeVal == 10 ||
-                            EventManager.instance.EventTypeVal == 8)
+                        if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.LEVEL_UP_FADE_IN ||
+                            EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.LEVEL_UP)
                         {
                             PlayerInstance.GetComponent<Renderer>().enabled = true;
                         }
@@ -201,7 +201,7 @@ namespace Solleren
             {
 
                 //フェードイベントの時のプレイヤー
-                if (EventManager.instance.EventTypeVal == 10)
+                if (EventManager.instance.EventTypeVal == (int)EventManager.EventTypeEnum.LEVEL_UP_FADE_IN)
                 {
                     var position = Camera.main.ViewportToWorldPoint(new Vector2(Config.PLAYER_FADE_OUT_X, Config.DISPLAY_LIMIT_MAX_Y));
                     // The prefab index is the player level, so Player must hold one prefab per

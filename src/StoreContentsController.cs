@@ -43,22 +43,22 @@ namespace Solleren
             RefreshHeader();
             // Header arrays are indexed by event type minus one, so type 1 reads element 0; a type
             // of 0 or above the array length throws here before any node is built.
-            HeaderTitleText.text = TitleTexts[(int)StoreManager.instance.EventTypeVal - 1];
-            HeaderMessageText.text = DescriptionTexts[(int)StoreManager.instance.EventTypeVal - 1];
+            HeaderTitleText.text = TitleTexts[StoreManager.instance.EventTypeVal - 1];
+            HeaderMessageText.text = DescriptionTexts[StoreManager.instance.EventTypeVal - 1];
 
             //--------------------------------------------------
             // InitNodes
             //--------------------------------------------------
 
-            if ((int)StoreManager.instance.EventTypeVal == 1)
+            if (StoreManager.instance.EventTypeVal == (int)StoreManager.EventTypeEnum.UNIVERSITY)
             {
                 InitUniversityNodeList();
             }
-            else if ((int)StoreManager.instance.EventTypeVal == 2)
+            else if (StoreManager.instance.EventTypeVal == (int)StoreManager.EventTypeEnum.ITEM)
             {
                 InitItemNodeList();
             }
-            else if ((int)StoreManager.instance.EventTypeVal == 3)
+            else if (StoreManager.instance.EventTypeVal == (int)StoreManager.EventTypeEnum.ITEM_COUNT)
             {
                 InitItemCountNodeList();
             }

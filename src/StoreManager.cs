@@ -245,12 +245,12 @@ namespace Solleren
 		/// <param name="flag">If set to <c>true</c> flag.</param>
 		public void SetHaveTag(string tag, bool flag)
 		{
-			// 2 and 3 are the int values of ITEM and ITEM_COUNT. Any other state, including -1,
-			// routes to the university catalogue, and an unknown tag throws KeyNotFoundException.
-			if (EventTypeVal == 2)
+			// Any state other than ITEM and ITEM_COUNT, including -1, routes to the university
+			// catalogue, and an unknown tag throws KeyNotFoundException.
+			if (EventTypeVal == (int)EventTypeEnum.ITEM)
 			{
 				ItemManager.instance.ItemClassDictionary[tag].IsHaveTag = flag;
-			} else if (EventTypeVal == 3) {
+			} else if (EventTypeVal == (int)EventTypeEnum.ITEM_COUNT) {
 				ItemManager.instance.SetItemCountHaveTag(tag, flag);
 			} else {
 				UniversityDictionary[tag].IsHaveTag = flag;
@@ -266,10 +266,10 @@ namespace Solleren
 		{
 			// Uses the same routing as SetHaveTag, so reads and writes must happen while the same
 			// store screen is open.
-			if (EventTypeVal == 2)
+			if (EventTypeVal == (int)EventTypeEnum.ITEM)
 			{
 				return ItemManager.instance.ItemClassDictionary[tag].IsHaveTag;
-			} else if (EventTypeVal == 3) {
+			} else if (EventTypeVal == (int)EventTypeEnum.ITEM_COUNT) {
 				return ItemManager.instance.IsItemCountHaveTag(tag);
 			}
 			return UniversityDictionary[tag].IsHaveTag;
