@@ -22,7 +22,7 @@ namespace Solleren
             transform.Translate(0, 1, 0);
             if (count > 30)
             {
-                Destroy(transform.gameObject);
+                Destroy(gameObject);
             }
         }
     }

@@ -34,17 +34,16 @@ namespace Solleren
                 // Values of -1 or below are ignored by all three setters.
                 if (value > -1)
                 {
-                    double valu = value;
                     // Progress is measured from the previous limit; reaching the limit clamps the
                     // bar at full and starts a LEVEL_UP event.
-                    if (deviationLimit <= valu - DeviationPreviousLimit)
+                    if (deviationLimit <= value - DeviationPreviousLimit)
                     {
                         deviation = DeviationLimit;
                         EventManager.instance.EventStart(EventManager.EventTypeEnum.LEVEL_UP);
                     }
                     else
                     {
-                        deviation = valu - DeviationPreviousLimit;
+                        deviation = value - DeviationPreviousLimit;
                     }
                 }
             }

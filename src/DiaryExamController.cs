@@ -45,10 +45,10 @@ namespace Solleren
         {
           // Number is used as both the button child index and the thumbnail index, so both must
           // follow the same order.
-          Transform Transform = ButtonsParent.GetChild(universityClass.Number);
-          Transform.GetComponent<Image>().sprite = Thumbnails[universityClass.Number];
-          Transform.GetComponent<Button>().interactable = true;
-          Transform.GetComponent<Button>().onClick.AddListener(
+          Transform buttonTransform = ButtonsParent.GetChild(universityClass.Number);
+          buttonTransform.GetComponent<Image>().sprite = Thumbnails[universityClass.Number];
+          buttonTransform.GetComponent<Button>().interactable = true;
+          buttonTransform.GetComponent<Button>().onClick.AddListener(
             () =>
             {
               SoundManager.instance.PlayEfect(SoundManager.EfectTypeEnum.BUTTON);

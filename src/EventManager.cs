@@ -138,10 +138,10 @@ namespace Solleren
 			get{ return EventManager.eventTypeVal; }
 		}
 		/// <summary>イベントタイプ、前回値</summary>
-		private static int __preEventTypeVal = -1;
+		private static int preEventTypeVal = -1;
 		public int PreEventTypeVal {//EventTypeEnum
-			set{ PrePreEventTypeVal = EventManager.__preEventTypeVal; EventManager.__preEventTypeVal = value; }
-			get{ return EventManager.__preEventTypeVal; }
+			set{ PrePreEventTypeVal = EventManager.preEventTypeVal; EventManager.preEventTypeVal = value; }
+			get{ return EventManager.preEventTypeVal; }
 		}
 		/// <summary>イベントタイプ、前々回値</summary>
 		public int PrePreEventTypeVal { set; get; }
@@ -311,14 +311,13 @@ namespace Solleren
 			// throws unless isShowImage is "true" or "false", ignoring case.
 			for(int i = 0; i < jNode.Count; i++)
 			{
-				string __name = jNode[i]["name"].Get<string>();
-				bool __isShowImage = bool.Parse(jNode[i]["isShowImage"].Get<string>());
-				string __message = jNode[i]["message"].Get<string>();
+				string name = jNode[i]["name"].Get<string>();
+				bool isShowImage = bool.Parse(jNode[i]["isShowImage"].Get<string>());
+				string message = jNode[i]["message"].Get<string>();
 
-				var  __talkClass = new TalkClass(__name, __isShowImage, __message);
 				// Entries are appended, so callers assign a new list first. If TalksClassList is
 				// null, Add throws.
-				TalksClassList.Add(__talkClass);
+				TalksClassList.Add(new TalkClass(name, isShowImage, message));
 			}
 		}
 
@@ -333,7 +332,7 @@ namespace Solleren
 
 			EventCanvasInstance = Instantiate(TalkEventCanvas, new Vector3 (0, 0, 0), Quaternion.identity) as Canvas;
 			// Passing null gives a talk without a thumbnail, as the fever and prologue talks do.
-			EventCanvasInstance.transform.transform.GetComponent<TalkEventController>().SetThumbanil(thumbnail);
+			EventCanvasInstance.GetComponent<TalkEventController>().SetThumbanil(thumbnail);
 		}
 
 

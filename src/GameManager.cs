@@ -55,7 +55,7 @@ namespace Solleren
         /// <summary>
         /// The number of frames treated as startup, during which pause callbacks are ignored.
         /// </summary>
-        private int __frameCount = 10;
+        private int startupFrameCount = 10;
         // Use this for initialization
         IEnumerator Start()
         {
@@ -65,7 +65,7 @@ namespace Solleren
             PlayerManager.instance.InitPlayer();
 
             int frameCount = 0;
-            while (frameCount < __frameCount)
+            while (frameCount < startupFrameCount)
             {
                 yield return new WaitForEndOfFrame();
                 frameCount++;
@@ -155,8 +155,7 @@ namespace Solleren
             {
                 // Stored as a string; bool.Parse throws if the stored value is not "True" or
                 // "False" in any case.
-                bool isPause = bool.Parse(PlayerPrefs.GetString("IsPause", "false"));
-                return isPause;
+                return bool.Parse(PlayerPrefs.GetString("IsPause", "false"));
             }
             set{
                 PlayerPrefs.SetString("IsPause", value.ToString());

@@ -327,7 +327,7 @@ namespace Solleren
             ht.Add("time", 0.7f);
             ht.Add("scale", (Vector3.one * 0.35f));
             ht.Add("easetype", iTween.EaseType.easeOutBounce);
-            iTween.ScaleTo(itemGameObject.gameObject, ht);
+            iTween.ScaleTo(itemGameObject, ht);
             
 
         }
@@ -350,11 +350,11 @@ namespace Solleren
             ht.Add("time", 0.7f);
             ht.Add("scale", (Vector3.one * 0.25f));
             ht.Add("easetype", iTween.EaseType.easeOutBounce);
-            iTween.ScaleTo(itemGameObject.gameObject, ht);
+            iTween.ScaleTo(itemGameObject, ht);
             ThirdPartyManager.instance.IsActiveMovieAdItem = true;
         }
 
-        ///アイテム生成（テスト中）
+        ///アイテム生成
         private IEnumerator CreateItemCoroutine()
         {
             while (true)
@@ -385,7 +385,7 @@ namespace Solleren
             int LCount = ItemCountDictionary[tag];
             // True once the limit has reached this tag's threshold, whether or not the tag is
             // marked owned.
-            return LimitItemCount >= LCount ? true : false;
+            return LimitItemCount >= LCount;
         }
 
         private void InstantiateItemByTimeSpan(long spanTime)

@@ -15,13 +15,13 @@ namespace Solleren
 		/// </summary>
 		public static JsonNode LoadJson(string filename)
 		{
-			TextAsset AniJson = null;
+			TextAsset textAsset = null;
 			JsonNode jsonnode = null;
 				
 			switch (filename)
 			{
 				case "CoinApply":
-					jsonnode = ConinApplyJson;
+					jsonnode = CoinApplyJson;
 					break;
 				case "Store":
 					jsonnode = StoreJson;
@@ -36,14 +36,14 @@ namespace Solleren
 
 			if (null == jsonnode)
 			{
-				// If the resource does not exist, AniJson is null and the next line throws.
-				AniJson = Resources.Load(JSON_PATH + filename) as TextAsset; //TextAssetを読み込む
-				jsonnode = JsonNode.Parse(AniJson.text);
+				// If the resource does not exist, textAsset is null and the next line throws.
+				textAsset = Resources.Load(JSON_PATH + filename) as TextAsset; //TextAssetを読み込む
+				jsonnode = JsonNode.Parse(textAsset.text);
 
 				switch (filename)
 				{
 					case "CoinApply":
-						ConinApplyJson = jsonnode;
+						CoinApplyJson = jsonnode;
 						break;
 					case "Store":
 						StoreJson = jsonnode;
@@ -62,20 +62,17 @@ namespace Solleren
 
 		public static Sprite LoadUniversityBg(string universityName)
 		{
-			Sprite sprite = Resources.Load<Sprite>(UNIVERSITY_BACKGROUND_DIR + universityName + "/bg");
-			return sprite;
+			return Resources.Load<Sprite>(UNIVERSITY_BACKGROUND_DIR + universityName + "/bg");
 		}
 
 		public static Sprite LoadUniversityCharacter(string universityName)
 		{
-			Sprite sprite = Resources.Load<Sprite>(UNIVERSITY_CHARACTER_DIR + universityName + "/character");
-			return sprite;
+			return Resources.Load<Sprite>(UNIVERSITY_CHARACTER_DIR + universityName + "/character");
 		}
 
 		public static Sprite LoadUniversityCharacterEye(string universityName)
 		{
-			Sprite sprite = Resources.Load<Sprite>(UNIVERSITY_CHARACTER_DIR + universityName + "/eye");
-			return sprite;
+			return Resources.Load<Sprite>(UNIVERSITY_CHARACTER_DIR + universityName + "/eye");
 		}
 
 		/// <summary>
@@ -148,7 +145,7 @@ namespace Solleren
 		static Sprite[] TitlesMultiple;
 		static Sprite[] CharactersMultiple;
 
-		static JsonNode ConinApplyJson;
+		static JsonNode CoinApplyJson;
 		static JsonNode StoreJson;
 		static JsonNode UniversitiesJson;
 	}

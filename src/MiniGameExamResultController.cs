@@ -92,7 +92,7 @@ namespace Solleren
             // ExaminationRatio percent. It always fails during the tutorial.
             if (rand_result <= MiniGameManager.instance.ExaminationRatio && TutorialManager.instance.IsTutorialEnded)
             {
-                PlayerManager.instance.PlayerStatus.Coin += (int)LoadData.LoadJson("CoinApply")["examSuccess"]["" + MiniGameManager.instance.MiniGameClassInstance.Tag + ""].Get<long>();
+                PlayerManager.instance.PlayerStatus.Coin += (int)LoadData.LoadJson("CoinApply")["examSuccess"][MiniGameManager.instance.MiniGameClassInstance.Tag].Get<long>();
 
                 // This flag only ever goes from false to true.
                 if (StoreManager.instance.UniversityDictionary[MiniGameManager.instance.MiniGameClassInstance.Tag].IsSuccessExperienced == false)
@@ -113,14 +113,14 @@ namespace Solleren
                 {
                     // During the tutorial, coins are set, not added, to the setback reward plus
                     // the level 1 level-up reward.
-                    int _val = (int)LoadData.LoadJson("CoinApply")["setback"]["" + PlayerManager.instance.PlayerStatus.PreLevel + ""].Get<long>() +
+                    int _val = (int)LoadData.LoadJson("CoinApply")["setback"][PlayerManager.instance.PlayerStatus.PreLevel.ToString()].Get<long>() +
                         (int)LoadData.LoadJson("CoinApply")["levelUp"]["1"].Get<long>();
 
                     PlayerManager.instance.PlayerStatus.Coin = _val;
                 }
                 else
                 {
-                    PlayerManager.instance.PlayerStatus.Coin += (int)LoadData.LoadJson("CoinApply")["setback"]["" + PlayerManager.instance.PlayerStatus.PreLevel + ""].Get<long>();
+                    PlayerManager.instance.PlayerStatus.Coin += (int)LoadData.LoadJson("CoinApply")["setback"][PlayerManager.instance.PlayerStatus.PreLevel.ToString()].Get<long>();
                 }
 
 

@@ -265,22 +265,22 @@ namespace Solleren
                     // The loop variable is copied so each listener keeps its own index. This
                     // matters where the compiler shares one loop variable across closures.
                     int tempValI = i;
-                    Transform tempRandRectTrans = AnsButtonTranses[tempValI];
+                    Transform answerButtonTrans = AnsButtonTranses[tempValI];
 
                     // 基本色
-                    tempRandRectTrans.GetComponent<RectTransform>().offsetMin = new Vector2(800, 0);
+                    answerButtonTrans.GetComponent<RectTransform>().offsetMin = new Vector2(800, 0);
                     // The offsets push the button 800 units in from each side. It starts
                     // off-layout, and the "SlideIn" animation brings it back.
-                    tempRandRectTrans.GetComponent<RectTransform>().offsetMax = new Vector2(-800, 0);
-                    tempRandRectTrans.rotation = Quaternion.identity;
+                    answerButtonTrans.GetComponent<RectTransform>().offsetMax = new Vector2(-800, 0);
+                    answerButtonTrans.rotation = Quaternion.identity;
 
                     // 回答セット
-                    tempRandRectTrans.GetChild(0).GetComponent<Text>().text = answerClassList[tempValI].Answer;
+                    answerButtonTrans.GetChild(0).GetComponent<Text>().text = answerClassList[tempValI].Answer;
 
                     // Listeners are cleared first because the same buttons are reused for every
                     // question. Without this, one tap would score every earlier question again.
-                    tempRandRectTrans.GetComponent<Button>().onClick.RemoveAllListeners();
-                    tempRandRectTrans.GetComponent<Button>().onClick.AddListener(() =>
+                    answerButtonTrans.GetComponent<Button>().onClick.RemoveAllListeners();
+                    answerButtonTrans.GetComponent<Button>().onClick.AddListener(() =>
                     {
 
                         // The closure reads the static answerClassList when tapped, not when it
@@ -323,10 +323,10 @@ namespace Solleren
                     });
 
                     // The buttons stay disabled until SlideIn has run through every animation.
-                    tempRandRectTrans.GetComponent<Button>().interactable = false;
+                    answerButtonTrans.GetComponent<Button>().interactable = false;
                     // This caches the Button so the tap handler and SlideIn can find it by the
                     // same index.
-                    AnswerButtons[i] = tempRandRectTrans.GetComponent<Button>();
+                    AnswerButtons[i] = answerButtonTrans.GetComponent<Button>();
                 }
 
                 // The question is set directly here. The character-by-character path in TextUpdate
@@ -375,7 +375,7 @@ namespace Solleren
             RatioText.text = "勝利確率：" + MiniGameManager.instance.ExaminationRatio + "％";
             // The static barValue is the target that Update keeps tweening the gauge toward. Ratio
             // 80 gives x scale 0.8, and values over 100 grow the bar past full width.
-            barValue = (float)MiniGameManager.instance.ExaminationRatio / 100f;
+            barValue = MiniGameManager.instance.ExaminationRatio / 100f;
         }
 
         #endregion PrivateMethod

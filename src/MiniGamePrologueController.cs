@@ -102,7 +102,7 @@ namespace Solleren
         private void OnITweenMoveToAutoScroll()
         {
             Hashtable args = new Hashtable();
-            args.Add("from", (float)0);
+            args.Add("from", 0f);
             // The value is in anchor units, which are a fraction of the parent's height, not
             // pixels.
             args.Add("to", _TextPtAnchorYSpan);

@@ -222,7 +222,7 @@ namespace Solleren
 
             PlayerInstance.name = "Player";
 
-            instance.PlayerController = PlayerInstance.transform.GetComponent<PlayerController>();
+            instance.PlayerController = PlayerInstance.GetComponent<PlayerController>();
         }
 
     }

@@ -33,7 +33,7 @@ namespace Solleren
             if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.MINI_GAME.ToInt())
             {
                 //プラス分
-                PresentValueText.text = LoadData.LoadJson("CoinApply")["setback"]["" + PlayerManager.instance.PlayerStatus.PreLevel + ""].Get<long>() + "Ｇプレゼント";
+                PresentValueText.text = LoadData.LoadJson("CoinApply")["setback"][PlayerManager.instance.PlayerStatus.PreLevel.ToString()].Get<long>() + "Ｇプレゼント";
                 RatioNameText.text = StoreManager.instance.UniversityDictionary[MiniGameManager.instance.MiniGameClassInstance.Tag].Name;
                 // The "before" text is built first, because the RatioNumber increment below
                 // changes Ratio, and the line must show old value then new value.
@@ -60,7 +60,7 @@ namespace Solleren
             }else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.SETBACK_ITEM_STATUS.ToInt())
             {
                 //プラス分
-                PresentValueText.text = LoadData.LoadJson("CoinApply")["setback"]["" + PlayerManager.instance.PlayerStatus.PreLevel + ""].Get<long>() + "Ｇプレゼント";
+                PresentValueText.text = LoadData.LoadJson("CoinApply")["setback"][PlayerManager.instance.PlayerStatus.PreLevel.ToString()].Get<long>() + "Ｇプレゼント";
                 RatioNameText.text = ItemManager.instance.ItemClassDictionary[ItemManager.instance.HitItemTag].Reason;
                 // The old setback value is captured before it is zeroed, so the line reads old
                 // value then 0.

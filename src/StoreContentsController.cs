@@ -236,8 +236,7 @@ namespace Solleren
             // ノード追加
             //--------------------------------------------------
 
-            GameObject node = null;
-            node = GameObject.Instantiate(Node);
+            GameObject node = GameObject.Instantiate(Node);
 
             //--------------------------------------------------
             // 中身設定

@@ -41,7 +41,7 @@ namespace Solleren
         private static float _nodeAnchorHeight;
         private static float _nodeSpanPix;
 
-        private Image __img = null;
+        private Image thumbnailImage = null;
 
         void Awake()
         {
@@ -236,35 +236,35 @@ namespace Solleren
         /// </summary>
         private void ThumbanilTransEnabled()
         {
-            if (__img != null)
+            if (thumbnailImage != null)
             {
-                if (__img.enabled) return;
+                if (thumbnailImage.enabled) return;
             }
             if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.TUTORIAL.ToInt())
             {
-                __img = TutorialThumbanilImage;
+                thumbnailImage = TutorialThumbanilImage;
             }
             else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.FAKE_SETBACK_ITEM_TALK.ToInt() || EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.SETBACK_ITEM_TALK.ToInt())
             {
-                __img = ItemThumbanilImage;
+                thumbnailImage = ItemThumbanilImage;
             }
             else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.MINI_GAME.ToInt())
             {
-                __img = ExamThumbanilImage;
+                thumbnailImage = ExamThumbanilImage;
             }
             else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.SETBACK_ITEM_PROLOGUE.ToInt() || EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.SETBACK_MINI_GAME_PROLOGUE.ToInt())
             {
-                __img = CharacterThumbanilImage;
+                thumbnailImage = CharacterThumbanilImage;
             }
             else if (EventManager.instance.EventTypeVal == EventManager.EventTypeEnum.FEVER.ToInt())
             {
-                __img = FeverThumbnailImage;
+                thumbnailImage = FeverThumbnailImage;
             }
             else
             {
                 return;
             }
-            __img.enabled = true;
+            thumbnailImage.enabled = true;
             Hashtable table = new Hashtable();
             table.Add("from", 0.0f);
             table.Add("to", 1.0f);
@@ -272,7 +272,7 @@ namespace Solleren
             table.Add("onupdate", "OnITweenImageColorUpdate");
             table.Add("onupdatetarget", this.gameObject);
             table.Add("easetype", iTween.EaseType.linear);
-            iTween.ValueTo(__img.gameObject, table);
+            iTween.ValueTo(thumbnailImage.gameObject, table);
         }
 
 
@@ -281,7 +281,7 @@ namespace Solleren
         /// </summary>
         void OnITweenImageColorUpdate(float newValue)
         {
-            __img.color = new Color(1, 1, 1, newValue);
+            thumbnailImage.color = new Color(1, 1, 1, newValue);
         }
 
 

@@ -480,8 +480,8 @@ namespace Solleren
 			IsExamEnded = System.Convert.ToBoolean(PlayerPrefs.GetString("IsExamEnded", "false"));
 			IsStoreEnded = System.Convert.ToBoolean(PlayerPrefs.GetString("IsStoreEnded", "false"));
 			TutorialJson = LoadData.LoadJson("Tutorial");
-			Canvas instantiate = Instantiate(TutorialCanvas, new Vector3(0f, 0f, 0f), Quaternion.identity) as Canvas;
-			TutorialTransformInstance = instantiate.transform;
+			Canvas canvasInstance = Instantiate(TutorialCanvas, new Vector3(0f, 0f, 0f), Quaternion.identity) as Canvas;
+			TutorialTransformInstance = canvasInstance.transform;
 			// The child indices depend on the order in the tutorial canvas prefab. Reordering its
 			// children breaks these lookups.
 			MiniGameFilter = TutorialTransformInstance.GetChild(1).GetChild (2).gameObject;
@@ -517,9 +517,9 @@ namespace Solleren
 				EventManager.instance.InitTalkList(talkJsonNode);
 				// The prologue's closing talk is chosen by the tag of the character for the
 				// player's current level.
-				string comment = PlayerManager.instance.CharacterDictionary[PlayerManager.instance.PlayerStatus.Level].Tag;
-				Sprite commentJsonNode = LoadData.LoadUniversityCharacter(comment);
-				EventManager.instance.InitTalkEvent(commentJsonNode);
+				string characterTag = PlayerManager.instance.CharacterDictionary[PlayerManager.instance.PlayerStatus.Level].Tag;
+				Sprite characterSprite = LoadData.LoadUniversityCharacter(characterTag);
+				EventManager.instance.InitTalkEvent(characterSprite);
 			}
 		}
 		/// <summary>

@@ -172,26 +172,26 @@ namespace Solleren
                 return Config.APPLE_REVIEW_DAY > DateTime.Now;
             }
         }
-        private static bool __isJapanNetWork = false;
+        private static bool isJapanNetWork = false;
         public bool IsJapanNetWork
         {
             get
             {
                 // Only a true result is cached; a false result triggers a new lookup on every
                 // read, which can include a blocking web request.
-                if (__isJapanNetWork)
+                if (isJapanNetWork)
                 {
-                    return __isJapanNetWork;
+                    return isJapanNetWork;
                 }
-                __isJapanNetWork = CheckJapanNetWork();
-                return __isJapanNetWork;
+                isJapanNetWork = CheckJapanNetWork();
+                return isJapanNetWork;
             }
             set   // ＪＰステータスの書き込み
             {
                 // Persisted so later launches return true from storage without any network
                 // request.
                 PlayerPrefs.SetString(PPREFS_CHECK_JAPAN_NETWORK, value.ToString());
-                __isJapanNetWork = value;
+                isJapanNetWork = value;
             }
         }
         private static SocialPost.Callback androidCallBack = null;
@@ -439,7 +439,7 @@ namespace Solleren
                     // each click loads the image anew.
                     byte[] texture2DEncodePNG = ScreenShotSprite.texture.EncodeToPNG();
                     string tweetMessage = shareTextsJson["screenshot"]["message"].Get<string>();
-                    shareMessage = tweetMessage.Replace("{0}", deviation.ToString());
+                    shareMessage = tweetMessage.Replace("{0}", deviation);
                     if(!instance.IsIncentiveJidoriShareEnded && !instance.IsAppleReview){
                        SocialPost.twitter(shareMessage, texture2DEncodePNG, CallbackExamCountUpWithEventEnd);
                     }else{
@@ -452,7 +452,7 @@ namespace Solleren
                     SoundManager.instance.PlayEfect(SoundManager.EfectTypeEnum.BUTTON);
                     byte[] texture2DEncodePNG = ScreenShotSprite.texture.EncodeToPNG();
                     string facebookMessage = shareTextsJson["screenshot"]["message"].Get<string>();
-                    shareMessage = facebookMessage.Replace("{0}", deviation.ToString());
+                    shareMessage = facebookMessage.Replace("{0}", deviation);
                     if(!instance.IsIncentiveJidoriShareEnded && !instance.IsAppleReview){
                         // The Facebook post sends only the image; shareMessage is built but not
                         // passed.
@@ -500,7 +500,7 @@ namespace Solleren
                     SoundManager.instance.PlayEfect(SoundManager.EfectTypeEnum.BUTTON);
                     byte[] texture2DEncodePNG = ScreenShotSprite.texture.EncodeToPNG();
                     string tweetMessage = shareTextsJson["screenshot"]["message"].Get<string>();
-                    shareMessage = tweetMessage.Replace("{0}", deviation.ToString());
+                    shareMessage = tweetMessage.Replace("{0}", deviation);
                     SocialPost.twitter(shareMessage, texture2DEncodePNG, CallbackEventEnd);
                 });
                 EventManager.instance.EventCanvasInstance.transform.GetChild(1).GetChild(1).GetChild(0).GetChild(0).GetComponent<Button>().onClick.AddListener(() =>
@@ -508,7 +508,7 @@ namespace Solleren
                     SoundManager.instance.PlayEfect(SoundManager.EfectTypeEnum.BUTTON);
                     byte[] texture2DEncodePNG = ScreenShotSprite.texture.EncodeToPNG();
                     string facebookMessage = shareTextsJson["screenshot"]["message"].Get<string>();
-                    shareMessage = facebookMessage.Replace("{0}", deviation.ToString());
+                    shareMessage = facebookMessage.Replace("{0}", deviation);
                     SocialPost.facebook(texture2DEncodePNG, CallbackEventEnd);
                 });
                 // --- levelup dialog ---
@@ -666,8 +666,7 @@ namespace Solleren
             // The setter keeps the higher of the best and the current score, and the best is
             // reported.
             PlayerManager.instance.PlayerStatus.MaxDeviation = PlayerManager.instance.PlayerStatus.CurrentDeviation;
-            string leaderBoardId = string.Empty;
-            leaderBoardId = Config.ANDROID_LEADER_BOARD_ID;
+            string leaderBoardId = Config.ANDROID_LEADER_BOARD_ID;
             long scoreLong = (long)PlayerManager.instance.PlayerStatus.MaxDeviation;
             Social.ReportScore(scoreLong, leaderBoardId, (bool success) =>
             {
@@ -706,7 +705,7 @@ namespace Solleren
         public void FadeSwitchScreen(float interval, float maxAlpha, OnCallback onCallback = null)
         {
             Canvas UtilityFadeSwitchScreenCanvasInstance = Instantiate(UtilityFadeSwitchScreenCanvas, new Vector3(0, 0, 0), Quaternion.identity) as Canvas;
-            UtilityFadeSwitchScreenController fadeController = UtilityFadeSwitchScreenCanvasInstance.transform.GetComponent<UtilityFadeSwitchScreenController>();
+            UtilityFadeSwitchScreenController fadeController = UtilityFadeSwitchScreenCanvasInstance.GetComponent<UtilityFadeSwitchScreenController>();
             StartCoroutine(fadeController.DisplayDark(interval, maxAlpha, onCallback));
         }
         /// インターネット接続判定
@@ -775,7 +774,7 @@ namespace Solleren
             switch (Application.internetReachability)
             {
                 case NetworkReachability.NotReachable:
-                    __isJapanNetWork = false;
+                    isJapanNetWork = false;
                     break;
                 case NetworkReachability.ReachableViaCarrierDataNetwork:
                 case NetworkReachability.ReachableViaLocalAreaNetwork:
@@ -788,7 +787,7 @@ namespace Solleren
                     catch (System.Net.WebException webEx)
                     {
                         UnityEngine.Debug.Log(webEx.Message);
-                        __isJapanNetWork = false;
+                        isJapanNetWork = false;
                     }
                     break;
             }
@@ -808,14 +807,14 @@ namespace Solleren
                 catch (Exception ex)
                 { // ipinfoが意図しない返却をした場合に使われます
                     UnityEngine.Debug.Log(ex.Message);
-                    __isJapanNetWork = false;
+                    isJapanNetWork = false;
                 }
             }
             else
             {
-                __isJapanNetWork = false;
+                isJapanNetWork = false;
             }
-            return __isJapanNetWork;
+            return isJapanNetWork;
         }
         /// インボーク
         public delegate void OnInvokeCallBack();
